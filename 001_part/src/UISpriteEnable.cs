@@ -1,0 +1,62 @@
+using UnityEngine;
+
+/// <summary>
+/// Sprite names are applied only through Enable and Disable; the IsEnabled flag records which one
+/// ran last.
+/// </summary>
+[AddComponentMenu("UI/Sprite Enable"), ExecuteInEditMode]
+/// <summary>
+/// Script to make it easier for a UISprite to change sprite names based on its on/off state.
+/// </summary>
+
+public class UISpriteEnable : MonoBehaviour
+{
+	public UISprite target;
+	public string enabledSprite;
+    public string disabledSprite;
+    private bool enabled;
+
+    public bool IsEnabled {
+        get {
+            return enabled;
+        }
+    }
+
+    void OnEnable()
+    {
+
+	}
+    /// <summary>
+    /// If no target is assigned, the first UISprite on this object or its children is used.
+    /// </summary>
+    void Start() {
+        if (target == null) {
+            target = GetComponentInChildren<UISprite>();
+        }
+    }
+
+    void OnDisable() {
+
+    }
+
+    void Enable() {
+        print("------------From UISpriteEnable.cs-------------");
+        
+        enabled = true;
+        if (target != null) {
+            target.spriteName = enabledSprite;
+            // Resizes the widget to the new sprite's native size, so the on and off sprites may
+            // differ in size.
+            target.MakePixelPerfect();
+        }
+    }
+
+    void Disable() {
+        enabled = false;
+        if (target != null) {
+            target.spriteName = disabledSprite;
+            target.MakePixelPerfect();
+        }
+    }
+
+}
