@@ -38,6 +38,13 @@ public class CheckPoint
 	}
 }
 //-----------------------------------------------------------------
+public class Anim
+{
+	public string animNo;
+	public string type;
+	public string target;
+}
+//-----------------------------------------------------------------
 public class ConfigManager : MonoBehaviour {
 
 		public TextAsset chapterData;

@@ -1374,6 +1374,8 @@ ToggleGameHUD(false);
 		{
 			currentLevelOverScreen = LevelOverScreen.onChapterComplete;
 			UpdateTopRightDisplay("chapterComplete");
+			LoadTrophyAtlas();
+			ShowChapterCompleteTrophy(chapterNumber);
 		
 		}
 		else
@@ -2493,11 +2495,11 @@ private void AutoRepairOnOffButtonClicked(GameObject button)
 			break;
 
 			case 2:
-			chapterNameSt = "Narcotics";
+			chapterNameSt = "Murder";
 			break;
 
 			case 3:
-			chapterNameSt = "Murder";
+			chapterNameSt = "Narcotics";
 			break;
 			
 			case 4:
@@ -2663,7 +2665,7 @@ private void AutoRepairOnOffButtonClicked(GameObject button)
 			AutoRepair60BG.GetComponent<UISprite>().spriteName = "AutoRepair60Disabled";
 			autoRepair60Button.GetComponent<BoxCollider>().gameObject.SetActive(false);
 			
-			if(PlayerPrefs.GetInt("RatedForFreeAutoRepairs") == 1)
+			if(PlayerPrefs.GetInt("RatedForFreeAutoRepair") == 1)
 			{
 				AutoRepair25BG.SetActive(true);
 				AutoRepair25BG.GetComponent<UISprite>().spriteName = "AutoRepair25Disabled";
@@ -2686,7 +2688,7 @@ private void AutoRepairOnOffButtonClicked(GameObject button)
 	public void OnStoreAutoRepairButtonClicked()
 	{
 		// If the user has not confirmed Rate us for free auto repairs, show the Free Auto Repair popup by default
-		if(PlayerPrefs.GetInt("RateForFreeAutoRepair") == 0)
+		if(PlayerPrefs.GetInt("RatedForFreeAutoRepair") == 0)
 		{
 			FreeAutoRepair.SetActive(true);
 			AutoRepairs25Group.SetActive(false);
@@ -2941,7 +2943,7 @@ private void AutoRepairOnOffButtonClicked(GameObject button)
 		if( AdAndIAPManager.manager != null )
 		{
 			if(PlayerPrefs.GetInt("Ch2Unlocked") == 0
-				|| PlayerPrefs.GetInt("Ch3Unlocked") == 0 || PlayerPrefs.GetInt("Ch2Unlocked") == 0 || PlayerPrefs.GetInt("UnlimitedAutoRepair") == 0 )
+				|| PlayerPrefs.GetInt("Ch3Unlocked") == 0 || PlayerPrefs.GetInt("Ch4Unlocked") == 0 || PlayerPrefs.GetInt("UnlimitedAutoRepair") == 0 )
 			{
 				AdAndIAPManager.manager.PurchaseItem("unlockeverything" );
 				

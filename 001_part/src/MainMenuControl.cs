@@ -39,6 +39,7 @@ public class MainMenuControl : MonoBehaviour
 		Time.timeScale = 0.5f;
 		animationFlag = true;
 		googleSprite = GPlusSignInButton.gameObject.GetComponent<UISprite>();
+		bgAnim.animationCompleteDelegate = IntroScreenComplete;
 	}
 
 
