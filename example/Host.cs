@@ -65,6 +65,11 @@ public static class Host
 				if (target == null) Console.WriteLine("no object " + rest);
 				else target.SetActive(true);
 				break;
+			case "move":
+				GameObject moved = FindAny(a[1]);
+				if (moved == null) { Console.WriteLine("no object " + a[1]); return true; }
+				moved.transform.position = new Vector3(F(a[2]), F(a[3]), F(a[4]));
+				break;
 			case "show": Show(rest); return true;
 			case "prefs":
 				foreach (var kv in PlayerPrefs.All()) Console.WriteLine(kv.Key + " = " + Convert.ToString(kv.Value, CultureInfo.InvariantCulture));

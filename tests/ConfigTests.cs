@@ -40,7 +40,7 @@ public class ConfigTests
 		Assert.Equal("Slide up to move forward and tilt the device to turn", tilt.checkpoints[0].topPopUp);
 		LevelData touch = Read(1, 1, true);
 		Assert.Equal("Slide up to go forward and tilt the steering to turn", touch.checkpoints[0].topPopUp);
-		Assert.Equal("Second", touch.checkpoints[1].popUps[0]);
+		Assert.Equal("Slide accelerator up to move forward and tilt the steering to turn.", touch.checkpoints[1].popUps[0]);
 	}
 
 	[Fact]

@@ -18,6 +18,7 @@ public class AdAndIAPManager : MonoBehaviour
 	// Only these are owned for good; the auto repair packs are used up, so a restore skips them.
 	private static readonly string[] restorableItems = { "unlimitedautorepair", "chapters12", "chapters34", "unlockalllevels", "unlockeverything" };
 
+	private static bool listening;
 	private bool bannerCreated;
 	private bool bannerWanted;
 	private int interstitialCalls;
@@ -42,29 +43,21 @@ public class AdAndIAPManager : MonoBehaviour
 
 		FlurryAndroid.onStartSession(GameConstants.FLURRY_ID);
 		GoogleIAB.init(billingKey);
-		GoogleIABManager.purchaseSucceededEvent += OnPurchaseSucceeded;
-		GoogleIABManager.purchaseFailedEvent += OnPurchaseFailed;
-		GoogleIABManager.queryInventorySucceededEvent += OnRestoreSucceeded;
-		GoogleIABManager.queryInventoryFailedEvent += OnRestoreFailed;
-		EtceteraAndroidManager.alertButtonClickedEvent += OnAlertButtonClicked;
+		// The plugin answers reach static handlers, hooked up once however many managers come and go.
+		if(!listening)
+		{
+			listening = true;
+			GoogleIABManager.purchaseSucceededEvent += OnPurchaseSucceeded;
+			GoogleIABManager.purchaseFailedEvent += OnPurchaseFailed;
+			GoogleIABManager.queryInventorySucceededEvent += OnRestoreSucceeded;
+			GoogleIABManager.queryInventoryFailedEvent += OnRestoreFailed;
+			EtceteraAndroidManager.alertButtonClickedEvent += OnAlertButtonClicked;
+		}
 
 		if(PlayerPrefs.GetInt("AdEnabled") == 1)
 		{
 			MoPubAndroid.requestInterstitial(GameConstants.INTERSTIT_ID);
 		}
-	}
-
-	void OnDestroy()
-	{
-		if(manager != this)
-		{
-			return;
-		}
-		GoogleIABManager.purchaseSucceededEvent -= OnPurchaseSucceeded;
-		GoogleIABManager.purchaseFailedEvent -= OnPurchaseFailed;
-		GoogleIABManager.queryInventorySucceededEvent -= OnRestoreSucceeded;
-		GoogleIABManager.queryInventoryFailedEvent -= OnRestoreFailed;
-		EtceteraAndroidManager.alertButtonClickedEvent -= OnAlertButtonClicked;
 	}
 
 	//==================================================	
@@ -143,11 +136,11 @@ public class AdAndIAPManager : MonoBehaviour
 		}
 	}
 
-	private void OnAlertButtonClicked(string button)
+	private static void OnAlertButtonClicked(string button)
 	{
-		if(button == rateNowButton)
+		if(button == rateNowButton && manager != null)
 		{
-			OpenRateUsLink();
+			manager.OpenRateUsLink();
 		}
 	}
 
@@ -246,33 +239,33 @@ public class AdAndIAPManager : MonoBehaviour
 		GoogleIAB.queryInventory(restorableItems);
 	}
 
-	private void OnPurchaseSucceeded(string sku)
+	private static void OnPurchaseSucceeded(string sku)
 	{
 		GiveItem(sku);
 		RefreshStore();
 	}
 
-	private void OnPurchaseFailed(string error)
+	private static void OnPurchaseFailed(string error)
 	{
-		ShowEtceteraMessage("Purchase Failed", error, "OK");
+		EtceteraAndroid.showAlert("Purchase Failed", error, "OK");
 	}
 
-	private void OnRestoreSucceeded(List<string> skus)
+	private static void OnRestoreSucceeded(List<string> skus)
 	{
 		foreach(string sku in skus)
 		{
 			GiveItem(sku);
 		}
 		RefreshStore();
-		ShowEtceteraMessage("Restore Purchases", "Your purchases have been restored.", "OK");
+		EtceteraAndroid.showAlert("Restore Purchases", "Your purchases have been restored.", "OK");
 	}
 
-	private void OnRestoreFailed(string error)
+	private static void OnRestoreFailed(string error)
 	{
-		ShowEtceteraMessage("Restore Purchases", error, "OK");
+		EtceteraAndroid.showAlert("Restore Purchases", error, "OK");
 	}
 
-	private void GiveItem(string sku)
+	private static void GiveItem(string sku)
 	{
 		switch(sku)
 		{
@@ -303,12 +296,12 @@ public class AdAndIAPManager : MonoBehaviour
 		PlayerPrefs.Save();
 	}
 
-	private void AddAutoRepairs(int count)
+	private static void AddAutoRepairs(int count)
 	{
 		PlayerPrefs.SetInt("AvailableAutoRepairs", PlayerPrefs.GetInt("AvailableAutoRepairs") + count);
 	}
 
-	private void UnlockChapters(int first, int last)
+	private static void UnlockChapters(int first, int last)
 	{
 		for(int i = first; i <= last; i++)
 		{
@@ -316,7 +309,7 @@ public class AdAndIAPManager : MonoBehaviour
 		}
 	}
 
-	private void RefreshStore()
+	private static void RefreshStore()
 	{
 		GameManager shop = FindObjectOfType(typeof(GameManager)) as GameManager;
 		if(shop != null)

@@ -35,7 +35,7 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
-			foreach (GameObject g in objects.ToList()) g.destroyed = true;
+			foreach (GameObject g in objects.ToList()) { g.destroyed = true; g.components.ForEach(c => c.destroyed = true); }
 			objects.Clear(); scenes.Clear(); resourceMakers.Clear(); resources.Clear();
 			destroyQueue.Clear(); invokes.Clear(); routines.Clear();
 			pendingLevel = null; loadedLevel = ""; fixedTime = 0f; frameCount = 0; editMode = false; makingPrefab = loading = false;

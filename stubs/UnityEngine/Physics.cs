@@ -172,8 +172,8 @@ namespace UnityEngine
 					cur.Add((a, b));
 					if (trigger) { if (!was) news.Add((i, j, "OnTriggerEnter")); continue; }
 					news.Add((i, j, was ? "OnCollisionStay" : "OnCollisionEnter"));
-					// A body whose move made this contact goes back to where it was.
-					if (!Touch(old[i], old[j])) { Block(own[i], pose, stop); Block(own[j], pose, stop); }
+					// A body whose move made this contact (more than a touch) goes back to where it was.
+					if (!Touch(old[i], old[j], 0.01f)) { Block(own[i], pose, stop); Block(own[j], pose, stop); }
 				}
 			foreach (var kv in stop)
 			{
@@ -218,17 +218,18 @@ namespace UnityEngine
 			if (r != null && r.gameObject != g) r.gameObject.SendMessage(msg, arg, SendMessageOptions.DontRequireReceiver);
 		}
 
-		static bool Hits(Shape a, Vector3 p, float r)
+		static bool Hits(Shape a, Vector3 p, float r, float e = 0f)
 		{
+			r = Mathf.Max(0f, r - e);
 			if (a.r >= 0f) return (a.c - p).sqrMagnitude <= (a.r + r) * (a.r + r);
 			Vector3 d = p - a.c;
 			Vector3 q = a.c + a.x * Mathf.Clamp(Vector3.Dot(d, a.x), -a.h.x, a.h.x) + a.y * Mathf.Clamp(Vector3.Dot(d, a.y), -a.h.y, a.h.y) + a.z * Mathf.Clamp(Vector3.Dot(d, a.z), -a.h.z, a.h.z);
 			return (q - p).sqrMagnitude <= r * r;
 		}
-		static bool Touch(Shape a, Shape b)
+		static bool Touch(Shape a, Shape b, float e = 0f)
 		{
-			if (a.r >= 0f) return Hits(b, a.c, a.r);
-			if (b.r >= 0f) return Hits(a, b.c, b.r);
+			if (a.r >= 0f) return Hits(b, a.c, a.r, e);
+			if (b.r >= 0f) return Hits(a, b.c, b.r, e);
 			Vector3 d = b.c - a.c;
 			float s = a.h.magnitude + b.h.magnitude;
 			if (d.sqrMagnitude > s * s) return false;
@@ -237,7 +238,7 @@ namespace UnityEngine
 			for (int i = 0; i < 15; i++)
 			{
 				Vector3 m = i < 6 ? n[i] : Vector3.Cross(n[(i - 6) / 3], n[3 + (i - 6) % 3]);
-				if (m.sqrMagnitude > 1e-6f && Mathf.Abs(Vector3.Dot(d, m)) > Reach(a, m) + Reach(b, m)) return false;
+				if (m.sqrMagnitude > 1e-6f && Mathf.Abs(Vector3.Dot(d, m)) > Reach(a, m) + Reach(b, m) - e * m.magnitude) return false;
 			}
 			return true;
 		}

@@ -31,7 +31,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (tex == null)
+				if (tex == null || !done)
 				{
 					tex = new Texture2D(8, 8);
 					tex.LoadImage(bytes);
