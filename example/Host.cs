@@ -88,7 +88,7 @@ public static class Host
 	static bool Press(string name)
 	{
 		GameObject g = GameObject.Find(name);
-		if (g == null) { Console.WriteLine("no active object " + name); return false; }
+		if (g == null || !Touchable(g)) { Console.WriteLine("no active object " + name + " takes a tap"); return false; }
 		held = g;
 		Camera cam = Camera.main;
 		Input.PointerDown(cam != null ? cam.WorldToScreenPoint(g.transform.position) : new Vector3(Screen.width / 2f, Screen.height / 2f));
@@ -161,10 +161,13 @@ public static class Host
 		Console.WriteLine(s);
 	}
 
+	// NGUI reaches an object through its collider: none, or an enabled one.
+	static bool Touchable(GameObject g) { Collider c = g.GetComponent<Collider>(); return c == null || c.enabled; }
+
 	// Active objects that take a tap: buttons, and scripts that answer NGUI's OnClick or OnPress.
 	static GameObject[] Tappable()
 	{
-		return Engine.AllObjects().Where(g => g.activeInHierarchy && g.GetComponents<MonoBehaviour>().Any(b => b.enabled &&
+		return Engine.AllObjects().Where(g => g.activeInHierarchy && Touchable(g) && g.GetComponents<MonoBehaviour>().Any(b => b.enabled &&
 			b.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(m => m.Name == "OnClick" || m.Name == "OnPress")
 			&& (!(b is UIButtonMessage m2) || !string.IsNullOrEmpty(m2.functionName)))).ToArray();
 	}

@@ -56,7 +56,6 @@ public static partial class Scenes
 		GameObject root = MenuRoot();
 		MainMenuControl c = Build.Go("MainMenuControl", root).Add<MainMenuControl>();
 		GameObject g = c.gameObject, anim = Build.Go("BGAnim", root);
-		anim.Add<MeshRenderer>();
 		string[] frames = { "Intro1", "Intro2", "Intro3", "Intro4", "Intro5", "Intro6", "Intro7", "Intro8" };
 		c.bgAnim = Build.Tk<tk2dAnimatedSprite>(anim, frames);
 		c.bgAnim.anim = tk2dSpriteAnimation.Create(new tk2dSpriteAnimationClip("Intro", 8f, tk2dSpriteAnimationClip.WrapMode.Once, frames));
@@ -70,7 +69,7 @@ public static partial class Scenes
 		c.horizontalBar = Build.Sprite(root, "HorizontalBar", "BAR", false).gameObject;
 		c.soundButtonUISprite = MenuSpriteButton(root, "Sound", g, "SoundButtonClicked", "SOUND-ON-N");
 		c.GPlusSignInButton = MenuSpriteButton(root, "GPlusSignIn", g, "OnGooglePlusSignIn", "GPlusSignIn").gameObject;
-		c.loadingScreen = MenuLoading(root, true).At(0f, 0f, 2000f);
+		c.loadingScreen = MenuLoading(root, true).At(0f, 0f, 2000f); // out of view until Play brings it forward
 		c.quitConfirmationScreen = MenuQuit(root, g);
 	}
 
@@ -126,9 +125,7 @@ public static partial class Scenes
 			cp.chapterLocks[k] = Build.Sprite(b, "Lock", "Lock");
 			cp.chapterUnlockStarCount[k] = Build.Label(b, "StarsNeeded", ChapterMenuControl.kStartsRequiredToUnlockChapters[i].ToString());
 			if (i == 0) continue;
-			GameObject radar = b.Child("Radar");
-			radar.Add<MeshRenderer>();
-			Build.Tk<tk2dSprite>(radar, "Radar");
+			Build.Tk<tk2dSprite>(b.Child("Radar"), "Radar");
 		}
 		cp.totalStarCount = Build.Label(root, "CasesStarTotal");
 		cp.chapterUnlockPopup = Build.Go("ChapterUnlockPopup", root, false);

@@ -91,6 +91,8 @@ namespace UnityEngine
 
 		public Component AddComponent(Type type)
 		{
+			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+				if (GetComponent(r.requiredType) == null) AddComponent(r.requiredType);
 			Component c = (Component)Activator.CreateInstance(type);
 			Attach(c);
 			Engine.ComponentAdded(c);

@@ -62,7 +62,7 @@ public class tk2dAnimatedSprite : tk2dSprite
 	public void Play(string name)
 	{
 		int id = anim != null ? anim.GetClipIdByName(name) : -1;
-		if (id < 0) Debug.Log("Play - clip not found: " + name);
+		if (id < 0) Debug.LogWarning("Play - clip not found: " + name);
 		else Play(id);
 	}
 

@@ -45,7 +45,7 @@ public class tk2dSprite : MonoBehaviour
 	public void SetSprite(string name)
 	{
 		int id = Collection != null ? Collection.GetSpriteIdByName(name) : -1;
-		if (id < 0) Debug.Log("SetSprite - sprite not found in collection: " + name);
+		if (id < 0) Debug.LogWarning("SetSprite - sprite not found in collection: " + name);
 		else SetSprite(id);
 	}
 }
