@@ -15,7 +15,7 @@ public static partial class Scenes
 
 	static void Traffic(GameObject aiCarManager, int chapter)
 	{
-		AICarManager m = aiCarManager.GetComponent<AICarManager>() ?? aiCarManager.Add<AICarManager>();
+		AICarManager m = aiCarManager.GetComponent<AICarManager>();
 		const int pool = 6;
 		m.aiCar = new GameObject[pool];
 		m.aiCarPathFollows = new PathFollow[pool];
@@ -114,8 +114,9 @@ public static partial class Scenes
 			Build.Tk<tk2dSprite>(fan, "Fan");
 			fan.Add<FanContoller>();
 		}
-		Walkers(world, "Walkers1", new Vector3(3f, 0f, -3f), false);
-		Walkers(world, "Walkers2", new Vector3(-40f, 0f, 40f), true);
+		// Walkers in view of the first start spot (they start at once, and go back and forth), and walkers far away.
+		Walkers(world, "Walkers1", new Vector3(2f, 0f, rows[chapter - 1][0] - 11f), true);
+		Walkers(world, "Walkers2", new Vector3(-40f, 0f, 40f), false);
 		// A look-around camera that a drag turns.
 		GameObject look = Build.Go("LookCamera", world).At(0f, 10f, 0f);
 		look.transform.localRotation = Quaternion.Euler(90f, 0f, 0f);
@@ -129,15 +130,12 @@ public static partial class Scenes
 		frame.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
 		frame.gameObject.Add<UIStretchScaleInverse>(s => { s.parentStretch = stretch; s.parentPanel = up; });
 		// The pause menu's background, loaded from the background atlas while the menu shows.
-		if (gm != null && gm.pauseMenu != null)
-		{
-			GameObject bg = Build.Go("PauseBackGround", gm.pauseMenu);
-			UISprite bgSprite = bg.Add<UISprite>();
-			UIPanel bgPanel = bg.Add<UIPanel>();
-			bg.Add<BackGroundControl>(b => { b.bGprite = bgSprite; b.thisPanel = bgPanel; });
-		}
+		GameObject bg = Build.Go("PauseBackGround", gm.pauseMenu);
+		UISprite bgSprite = bg.Add<UISprite>();
+		UIPanel bgPanel = bg.Add<UIPanel>();
+		bg.Add<BackGroundControl>(b => { b.bGprite = bgSprite; b.thisPanel = bgPanel; });
 		if (chapter == 4) Airport(world, cam);
-		if (gm != null) TrophyCabinet(uiRoot, gm);
+		TrophyCabinet(gm);
 	}
 
 	// A waypoint route with two walkers; the route starts when a walker is first seen.
@@ -158,7 +156,7 @@ public static partial class Scenes
 			s.Add<WayPointSubject>(x => x.parentSystem = w);
 			w.wayPointSubjects[i] = s.transform;
 		}
-		w.subjectMovementSpeed = 0.8f;
+		w.subjectMovementSpeed = 1.2f;
 		w.subjectTurnSpeed = 4f;
 		w.wayPointChangeDistance = 0.4f;
 		w.pingPong = pingPong;
@@ -184,10 +182,10 @@ public static partial class Scenes
 		shadow.Add<LAXPlaneShadow>(s => { s.cameraTransform = cam; s.frequency = 10f; s.speed = 4f; });
 	}
 
-	// The trophy cabinet in the level-over trophies group: four trophies on two slides, arrows, a message, back.
-	static void TrophyCabinet(GameObject uiRoot, GameManager gm)
+	// The trophy cabinet in the level-over trophies group (shut; `activate TrophiesGroup` opens it): four trophies on two
+	// slides, arrows, a message, back.
+	static void TrophyCabinet(GameManager gm)
 	{
-		if (gm.trophiesGroup == null) gm.trophiesGroup = Build.Go("TrophiesGroup", gm.levelOverMenu ?? uiRoot, false);
 		GameObject cab = Build.Go("TrophyCabinet", gm.trophiesGroup);
 		TrophyMenuControl t = cab.Add<TrophyMenuControl>();
 		t.thisPanel = cab.Add<UIPanel>();

@@ -42,7 +42,6 @@ public static partial class Scenes
 	{
 		string scene = chapterScenes[n - 1], xml = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "levels", scene + ".xml"));
 		Build.Go("ConfigManager").Add<ConfigManager>(c => c.chapterData = new TextAsset(xml) { name = scene });
-		Build.Go("AdAndIAPManager").Add<AdAndIAPManager>();
 
 		GameObject spots = Build.Go("ParkingSpots");
 		foreach (string spot in chapterSpots[n - 1].Split(','))
@@ -76,7 +75,6 @@ public static partial class Scenes
 				Vector3 a = spots.transform.Find((string)cp.Element("startposition")).position, b = spots.transform.Find((string)cp.Element("endposition")).position;
 				GameObject arrow = holder.Child("l" + l + "c" + ++c).Child("Arrow");
 				arrow.transform.position = (a + b) / 2f;
-				arrow.transform.rotation = Quaternion.LookRotation(b - a);
 				arrow.Add<MeshRenderer>(r => r.enabled = false);
 			}
 		}
@@ -159,7 +157,7 @@ public static partial class Scenes
 		gm.levelOverBG = Build.Sprite(over, "LevelOverBG", "LEVEL-OVER-BG");
 		gm.TopLeftDisplay = over.Child("TopLeftDisplay");
 		gm.topLeftText = Build.Label(gm.TopLeftDisplay, "TopLeftText");
-		GameObject top = gm.TopRightButtons = over.Child("TopRightButtons");
+		GameObject top = gm.pauseSettingsGroup.GetComponent<SettingsControl>().TopRightButtons = gm.TopRightButtons = over.Child("TopRightButtons");
 		gm.homeButton = Icon(gm.HomeButtonToMove = B(top, "HomeButton", "HomeButtonClicked"), "HOME-N");
 		gm.settingsButton = Icon(gm.SettingsButtonToMove = B(top, "SettingsButton", "SettingsButtonClicked"), "SETTINGS-N");
 		gm.trophiesButton = Icon(gm.TrophyCabinetButtonToMove = B(top, "TrophiesButton", "TrophyCabinetButtonClicked"), "TROPHIES-n");
@@ -242,7 +240,6 @@ public static partial class Scenes
 		SettingsControl s = st.Add<SettingsControl>();
 		s.autoRepairTarget = root;
 		s.topRightButtonsOffset = st;
-		s.TopRightButtons = gm.TopRightButtons;
 		UIPushButton Tab(string name, string function)
 		{
 			GameObject t = Build.Button(st, name, st, function);
