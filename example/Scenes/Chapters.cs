@@ -196,6 +196,8 @@ public static partial class Scenes
 		gm.GoogleSignInOutBG.Add<UISlicedSprite>(s => s.spriteName = "GPlusSignIn");
 		pns.badge = options.Child("Badge", false);
 		pns.badgeLabel = Build.Label(pns.badge, "BadgeLabel").gameObject;
+		// The badge counts news behind More Games: opening them hides it.
+		options.transform.Find("MoreGamesButton").gameObject.Add<UIButtonMessage>(m => { m.target = pns.gameObject; m.functionName = "HideBadges"; });
 
 		GameObject done = gm.chapterCompleteGroup = Group("ChapterCompleteGroup");
 		gm.chapterCompleteBG = Build.Sprite(done, "TrophyBG");
