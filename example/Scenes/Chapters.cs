@@ -234,48 +234,12 @@ public static partial class Scenes
 		return b;
 	}
 
-	// Settings (pause menu and level over): driving controls with the wheel/tilt choice, flip and tilt sensitivity,
-	// tutorials, the auto-repair tab, and the back button GameManager reroutes.
+	// Settings (pause menu and level over), with the back button GameManager reroutes.
 	static GameObject ChapterSettings(GameObject root, GameManager gm)
 	{
 		GameObject st = Build.Go("SettingsGroup", root, false);
-		SettingsControl s = st.Add<SettingsControl>();
-		s.autoRepairTarget = root;
+		SettingsControl s = Settings(st, st, root);
 		s.topRightButtonsOffset = st;
-		UIPushButton Tab(string name, string function)
-		{
-			GameObject t = Build.Button(st, name, st, function);
-			return t.Add<UIPushButton>(p => { p.target = t.Add<UISprite>(); p.normalSprite = "TAB-N"; p.pressedSprite = "TAB-P"; });
-		}
-		s.controlsButton = Tab("ControlsTab", "ShowDrivingControls");
-		s.tutorialsButton = Tab("TutorialsTab", "ShowTutorials");
-		s.autoRepairButton = Tab("AutoRepairTab", "ShowAutoRepairControls");
-		s.BottomStrip = Build.Sprite(st, "BottomStrip").gameObject;
-
-		GameObject dc = s.drivingControls = st.Child("DrivingControls");
-		Build.Button(dc, "SteeringModeButton", st, "UseSteeringWheel");
-		Build.Button(dc, "TiltModeButton", st, "UseAccelerometer");
-		s.SteeringModeSelected = Build.Sprite(dc, "SteeringModeSelected", "SELECTED", false).gameObject;
-		s.TiltModeSelected = Build.Sprite(dc, "TiltModeSelected", "SELECTED", false).gameObject;
-		s.steeringWheelControls = dc.Child("SteeringWheelControls");
-		s.steeringWheelLeft = Build.Sprite(s.steeringWheelControls, "SteeringWheelLeft").gameObject;
-		s.steeringWheelRight = Build.Sprite(s.steeringWheelControls, "SteeringWheelRight").gameObject;
-		s.tiltControls = dc.Child("TiltControls");
-		s.FlipSteeringUI = Build.Button(dc, "FlipSteering", st, "FlipSteering");
-		s.FlipSteeringUI.Add<UISprite>();
-		s.flipSteeringChecked = Build.Sprite(dc, "FlipSteeringChecked").gameObject;
-		s.flipSteeringUnchecked = Build.Sprite(dc, "FlipSteeringUnchecked").gameObject;
-		s.SliderControl = dc.Child("SliderControl");
-		GameObject slider = s.SliderControl.Child("SensitivitySlider");
-		s.slider = slider.Add<BoxCollider>();
-		s.sensitivitySlider = slider.Add<UISlider>(u => { u.eventReceiver = st; u.functionName = "UpdateAccelerometerSensitivity"; });
-		s.sliderThumb = slider.Child("Thumb").Add<BoxCollider>();
-		s.SliderResetCheck = dc.Child("SliderResetCheck");
-		s.sliderResetButton = Build.Button(s.SliderResetCheck, "ResetSensitivity", st, "ResetAccelerometerSensitivity").GetComponent<BoxCollider>();
-		s.tutorialControls = st.Child("TutorialControls", false);
-		s.autoRepairControls = st.Child("AutoRepairControls", false);
-		AutoRepairSwitch(s.autoRepairControls, root);
-		s.BackButtonGroup = st.Child("BackButtonGroup");
 		gm.pauseSettingsBackButton = Build.Button(s.BackButtonGroup, "SettingsBackButton", root, "BackButtonClicked");
 		return st;
 	}

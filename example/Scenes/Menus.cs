@@ -184,13 +184,12 @@ public static partial class Scenes
 		return buttons;
 	}
 
-	static GameObject MenuSettings(GameObject root, ChapterMenuControl c)
+	// The settings panel (case menu, pause menu and level over): the tabs, driving controls with the wheel/tilt choice,
+	// flip and tilt sensitivity, tutorials and the auto-repair switch; sc holds the SettingsControl.
+	static SettingsControl Settings(GameObject st, GameObject sc, GameObject target)
 	{
-		GameObject g = c.gameObject, st = Build.Go("Settings", root, false), sc = st.Child("SettingsControl");
 		SettingsControl s = sc.Add<SettingsControl>();
-		s.demoCompletionDelegate = s.autoRepairTarget = g;
-		s.topRightButtonsOffset = c.topRightButtonsOffset;
-		s.TopRightButtons = c.topRightButtonsHolder;
+		s.autoRepairTarget = target;
 		UIPushButton Tab(string name, string function)
 		{
 			GameObject t = Build.Button(st, name, sc, function);
@@ -199,7 +198,6 @@ public static partial class Scenes
 		}
 		s.controlsButton = Tab("ControlsTab", "ShowDrivingControls");
 		s.tutorialsButton = Tab("TutorialsTab", "ShowTutorials");
-		s.tutorialsButton.gameObject.Add<UIButtonMessage>(m => { m.target = g; m.functionName = "SettingsTutorialsButtonClicked"; });
 		s.autoRepairButton = Tab("AutoRepairTab", "ShowAutoRepairControls");
 		s.BottomStrip = Build.Sprite(st, "BottomStrip").gameObject;
 
@@ -241,17 +239,24 @@ public static partial class Scenes
 			t.pageControl = Build.Sprite(tc, "TutorialPages", "PageIndicator1");
 		});
 
-		GameObject ar = s.autoRepairControls = st.Child("AutoRepairControls", false);
-		Build.Button(ar, "AutoRepairOnOffButton", g, "AutoRepairOnOffButtonClicked").Child("Background").Add<UISlicedSprite>(x => x.spriteName = "AUTO-REPAIR-BG");
-		Build.Sprite(ar, "GreenOnOff", "AUTO-REPAIR-OFF");
-		Build.Sprite(ar, "CountBG", "COUNT-BG");
-		Build.Label(ar, "AutoRepairCount");
+		AutoRepairSwitch(s.autoRepairControls = st.Child("AutoRepairControls", false), target);
+		s.BackButtonGroup = st.Child("BackButtonGroup");
+		return s;
+	}
+
+	static GameObject MenuSettings(GameObject root, ChapterMenuControl c)
+	{
+		GameObject g = c.gameObject, st = Build.Go("Settings", root, false);
+		SettingsControl s = Settings(st, st.Child("SettingsControl"), g);
+		s.demoCompletionDelegate = g;
+		s.topRightButtonsOffset = c.topRightButtonsOffset;
+		s.TopRightButtons = c.topRightButtonsHolder;
+		s.tutorialsButton.gameObject.Add<UIButtonMessage>(m => { m.target = g; m.functionName = "SettingsTutorialsButtonClicked"; });
 
 		// The demo's close button is usable only once a control type has been picked.
-		s.CloseButton = Build.Button(st, "CloseButton", sc, "CompleteDemo", false);
+		s.CloseButton = Build.Button(st, "CloseButton", s.gameObject, "CompleteDemo", false);
 		s.CloseButton.GetComponent<BoxCollider>().enabled = false;
 		Build.Sprite(s.CloseButton, "CloseSprite", "CLOSE").color = Color.gray;
-		s.BackButtonGroup = st.Child("BackButtonGroup");
 		Build.Button(s.BackButtonGroup, "SettingsBackButton", g, "GoBackFromSettings");
 		return st;
 	}
