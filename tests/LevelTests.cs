@@ -287,6 +287,14 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void TheLevelOverHomeNamesTheLoadedPack()
+	{
+		Play(1, 1, ("LoadedPack", 3));
+		Run("tap PopUpOkButton", Drive(4.7f), "wait 5");
+		Assert.StartsWith("Narcotics : LEVEL", Text("TopLeftText"));
+	}
+
+	[Fact]
 	public void TheLevelOverScreensSwitchAndGoBack()
 	{
 		Play(1, 1);

@@ -68,6 +68,8 @@ public class ShopTests
 		string o = Shop("StoreDealsTab", "Ch2Unlocked=1", "Ch3Unlocked=1", "Ch4Unlocked=1", "UnlimitedAutoRepair=1") + Support.Run("tap BuyEverything");
 		Assert.Contains("[alert] Already Purchased!", o);
 		Assert.DoesNotContain("[billing] purchase", o);
+		o = Shop("StoreDealsTab", "Ch2Unlocked=1", "Ch3Unlocked=1", "UnlimitedAutoRepair=1") + Support.Run("tap BuyEverything");
+		Assert.Contains("[billing] purchase of unlockeverything refused", o);
 	}
 
 	[Fact]
@@ -92,6 +94,9 @@ public class ShopTests
 		Assert.Equal("AutoRepairInfinityDisabled", Sprite("UnlimitedAutoRepairBG").spriteName);
 		Assert.Equal("AutoRepair60Disabled", Sprite("60AutoRepairBG").spriteName);
 		Assert.False(On("BuyUnlimitedAutoRepairs") || On("Buy60AutoRepairs") || On("FreeAutoRepairButton"));
+		Shop("StoreAutoRepairTab", "UnlimitedAutoRepair=1", "RatedForFreeAutoRepair=1");
+		Assert.Equal("AutoRepair25Disabled", Sprite("25AutoRepairBG").spriteName);
+		Assert.False(On("Buy25AutoRepairs"));
 	}
 
 	[Fact]
@@ -115,6 +120,8 @@ public class ShopTests
 	static string LevelOver()
 	{
 		MenuTests.ToCases("FreeChapter=1", "Case1Progress=19");
+		// The promo server's frequency lands when its answer arrives; one a level over is set after it.
+		for (int i = 0; i < 100 && !Inters_YoyoImageCache.bUrlLoad; i++) Support.Run("wait 0.1");
 		PlayerPrefs.SetInt("InterstitFreq", 1);
 		Support.Run("tap 0", "tap Ch3:Lv3", "wait 0.1", "tap PopUpOkButton");
 		return Support.Run("wait 82");
