@@ -287,6 +287,14 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void EveryFifthCompletedLevelAsksForARating()
+	{
+		Play(1, 1, ("RateUsLevelCount", 4));
+		Assert.Contains("[alert] Rate Us", Run("tap PopUpOkButton", Drive(4.7f), "wait 5"));
+		Assert.Equal(5, PlayerPrefs.GetInt("RateUsLevelCount"));
+	}
+
+	[Fact]
 	public void TheLevelOverHomeNamesTheLoadedPack()
 	{
 		Play(1, 1, ("LoadedPack", 3));

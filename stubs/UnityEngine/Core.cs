@@ -144,7 +144,8 @@ namespace UnityEngine
 			foreach (GameObject g in Engine.SceneObjects())
 			{
 				if (!g.activeInHierarchy) continue;
-				if (name.Contains("/") ? Engine.PathOf(g).EndsWith(name.TrimStart('/')) && (name[0] != '/' || Engine.PathOf(g) == name.TrimStart('/')) : g.name == name) return g;
+				string path = name.Contains("/") ? Engine.PathOf(g) : g.name;
+				if (path == name.TrimStart('/') || !name.StartsWith("/") && path.EndsWith("/" + name)) return g;
 			}
 			return null;
 		}
