@@ -152,6 +152,7 @@ public static class Host
 		if (g == null) { Console.WriteLine("no object " + name); return; }
 		Vector3 p = g.transform.position;
 		string s = name + ": " + (g.activeInHierarchy ? "active" : "inactive") + ", position " + p + ", rotation " + g.transform.eulerAngles;
+		if (g.transform.childCount > 0) s += ", children " + g.transform.childCount;
 		UILabel label = g.GetComponent<UILabel>();
 		if (label != null) s += ", text \"" + label.text + "\"";
 		UISprite sprite = g.GetComponent<UISprite>();
