@@ -1,15 +1,12 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Support;
 
 [Collection("Game")]
 public class AmbientTests
 {
 	static Transform T(string name) { return GameObject.Find(name).transform; }
-	static T Get<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
-	static bool On(string name) { return GameObject.Find(name) != null; }
-	static float Flat(Vector3 a, Vector3 b) { a.y = b.y = 0f; return Vector3.Distance(a, b); }
-	static void Until(float t) { TrafficTests.Until(t); }
 
 	// Samples every frame for up to the given seconds until the condition holds.
 	static bool Within(float seconds, System.Func<bool> condition)

@@ -2,38 +2,12 @@ using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using static MenuTests;
+using static Support;
 
 // Playing a level: its start from the level data, the HUD, pause, driving, parking, damage, and the level-over screens.
 [Collection("Game")]
 public class LevelTests
 {
-	static readonly string[] Scenes = { "Chapter_01_SBD", "Chapter_02_NYCD", "Chapter_03_911", "Chapter_04_LAX" };
-
-	// The game's statics start as in a new process.
-	public LevelTests()
-	{
-		SettingsControl.IsDemo = false;
-		PlayerVehicle.vehicleSpeed = 0f;
-	}
-
-	// A fresh start with the given prefs, then the level loaded as the case menu loads it (LoadingChapter, LoadingLevel,
-	// the chapter's scene) and its first frame.
-	static string Play(int chapter, int level, params (string key, object value)[] prefs)
-	{
-		Support.Start();
-		PlayerPrefs.SetInt("LoadingChapter", chapter);
-		PlayerPrefs.SetInt("LoadingLevel", level);
-		foreach (var (key, value) in prefs)
-		{
-			if (value is int i) PlayerPrefs.SetInt(key, i);
-			else if (value is float f) PlayerPrefs.SetFloat(key, f);
-			else PlayerPrefs.SetString(key, (string)value);
-		}
-		Application.LoadLevel(Scenes[chapter - 1]);
-		return Support.Run("wait 0.02");
-	}
-
 	// Gas held at half for the given seconds: after the ignition 3 s cover one spot (12 units), 4.7 s two.
 	static string[] Drive(float seconds, int gas = 50)
 	{

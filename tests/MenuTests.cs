@@ -1,12 +1,10 @@
 using UnityEngine;
 using Xunit;
+using static Support;
 
 [Collection("Game")]
 public class MenuTests
 {
-	internal static bool On(string name) { return GameObject.Find(name) != null; }
-	internal static T Get<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
-
 	// From the start to the main menu, signed out; a later run has FirstRun set.
 	static void ToMainMenu(bool firstRun = false)
 	{

@@ -4,18 +4,12 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
-using static MenuTests;
+using static Support;
 
 // The promo YoYo and push notifications, against the stand-in promo and push servers.
 [Collection("Game")]
 public class PromoPushTests
 {
-	public PromoPushTests()
-	{
-		SettingsControl.IsDemo = false;
-		PlayerVehicle.vehicleSpeed = 0f;
-	}
-
 	// Frames run until done holds for the output so far; the servers answer on their own threads, in real time.
 	static string Until(Func<string, bool> done)
 	{
@@ -25,15 +19,12 @@ public class PromoPushTests
 		return o;
 	}
 
-	// From the start (once the promo image is in, when asked) to level 1 of the first case, as the case menu loads it.
+	// Level 1 of the first case, as the case menu loads it (once the promo image is in, when asked).
 	static string Level(bool promo = false)
 	{
-		Support.Start();
+		string o = Support.Play(1, 1);
 		if (promo) Until(_ => Inters_YoyoImageCache.bUrlLoad);
-		PlayerPrefs.SetInt("LoadingChapter", 1);
-		PlayerPrefs.SetInt("LoadingLevel", 1);
-		Application.LoadLevel("Chapter_01_SBD");
-		return Support.Run("wait 0.02");
+		return o;
 	}
 
 	// The level played to its level-over screen.

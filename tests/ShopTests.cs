@@ -1,11 +1,11 @@
 using UnityEngine;
 using Xunit;
+using static Support;
 
 [Collection("Game")]
 public class ShopTests
 {
-	static bool On(string name) { return MenuTests.On(name); }
-	static UISprite Sprite(string name) { return MenuTests.Get<UISprite>(name); }
+	static UISprite Sprite(string name) { return Get<UISprite>(name); }
 
 	static string Shop(string tab, params string[] prefs)
 	{
@@ -20,7 +20,7 @@ public class ShopTests
 		Support.Run("tap StoreButton");
 		Assert.True(On("StoreGroup") && On("ChaptersGroup") && !On("DealsGroup"));
 		Assert.Equal("TAB-P", Sprite("StoreChaptersTab").spriteName);
-		Assert.Equal("SHOP", MenuTests.Get<UILabel>("TopLeftText").text);
+		Assert.Equal("SHOP", Get<UILabel>("TopLeftText").text);
 	}
 
 	[Fact]

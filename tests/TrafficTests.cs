@@ -1,29 +1,21 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Support;
 
 [Collection("Game")]
 public class TrafficTests
 {
-	static readonly string[] scenes = { "Chapter_01_SBD", "Chapter_02_NYCD", "Chapter_03_911", "Chapter_04_LAX" };
-
-	// A level started as the case menu starts it (its prefs, then the chapter scene), past its popup.
+	// A level started as the case menu starts it, past its popup.
 	internal static void Level(int chapter, int level, params string[] commands)
 	{
-		Support.Start();
-		PlayerPrefs.SetInt("LoadingChapter", chapter);
-		PlayerPrefs.SetInt("LoadingLevel", level);
-		Host.Boot(scenes[chapter - 1]);
+		Support.Play(chapter, level);
 		Support.Run("tap PopUpOkButton");
 		Support.Run(commands);
 	}
 
-	// Runs frames until game time reaches t.
-	internal static void Until(float t) { Support.Run("wait " + Mathf.Max(0f, t - Time.time).ToString(System.Globalization.CultureInfo.InvariantCulture)); }
-
 	static AICarManager Manager { get { return GameObject.Find("AICarManager").GetComponent<AICarManager>(); } }
 	static PathFollow[] Driving { get { return Manager.aiCarPathFollows.Where(p => p.enabled).ToArray(); } }
-	static float Flat(Vector3 a, Vector3 b) { a.y = b.y = 0f; return Vector3.Distance(a, b); }
 
 	[Fact]
 	public void CarsAppearOnRoadNodesInTheRingAroundThePlayer()
