@@ -87,7 +87,6 @@ public static partial class Scenes
 			GameObject s = Build.Go(j.name + "Signal" + (i + 1), j).At(0f, 0f, 0f);
 			s.transform.localRotation = Quaternion.Euler(90f, ways[i], 0f);
 			s.Box(2.2f, 2.2f, 2.2f, true);
-			s.Add<MeshRenderer>();
 			Build.Tk<tk2dSprite>(s, "Red", "Green", "Yellow");
 			signals[i] = s.Add<TrafficSignal>();
 		}
@@ -151,7 +150,6 @@ public static partial class Scenes
 		{
 			GameObject s = g.Child(name + "Walker" + (i + 1)).At(-0.5f - i, 0f, 0f);
 			s.transform.localRotation = Quaternion.Euler(0f, 90f, 0f);
-			s.Add<MeshRenderer>();
 			Build.Tk<tk2dSprite>(s, "Walker");
 			s.Add<WayPointSubject>(x => x.parentSystem = w);
 			w.wayPointSubjects[i] = s.transform;

@@ -30,12 +30,6 @@ public static partial class Scenes
 
 	static float[] Numbers(string s, int skip = 0) { return s.Split(' ').Skip(skip).Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray(); }
 
-	static tk2dSprite TkR(GameObject g, params string[] names)
-	{
-		g.Add<MeshRenderer>();
-		return Build.Tk<tk2dSprite>(g, names);
-	}
-
 	static string[] Range(int from, int to) { return Enumerable.Range(from, to - from + 1).Select(i => i.ToString()).ToArray(); }
 
 	static void Chapter(int n)
@@ -114,7 +108,7 @@ public static partial class Scenes
 		gm.popUpLabel = Build.Label(pop, "PopUpText");
 		gm.popUpChapterNameLabel = Build.Label(pop, "PopUpChapterName");
 		gm.popUpLevelNumberLabel = Build.Label(pop, "PopUpLevelNumber");
-		gm.popUpImage = TkR(pop.Child("PopUpImage"), Range(1, 4));
+		gm.popUpImage = Build.Tk<tk2dSprite>(pop.Child("PopUpImage"), Range(1, 4));
 		B(pop, "PopUpOkButton", "PopUpOkButtonClicked");
 
 		// The HUD: top text, timer, pause, and the anchored slider, wheel and damage meter that UpdateControlsHUD moves.
@@ -141,8 +135,8 @@ public static partial class Scenes
 		anchor = root.Child("DamageMeterAnchor");
 		gm.damageMeterHUDAnchor = anchor.Add<UIAnchor>();
 		gm.damageMeter = anchor.Child("DamageMeter");
-		gm.damageMeterLeftSprite = TkR(gm.damageMeter.Child("DamageMeterLeft"), Range(1, 11));
-		gm.damageMeterRightSprite = TkR(gm.damageMeter.Child("DamageMeterRight"), Range(1, 11));
+		gm.damageMeterLeftSprite = Build.Tk<tk2dSprite>(gm.damageMeter.Child("DamageMeterLeft"), Range(1, 11));
+		gm.damageMeterRightSprite = Build.Tk<tk2dSprite>(gm.damageMeter.Child("DamageMeterRight"), Range(1, 11));
 
 		// Pause menu and the settings group it shares with the level-over screens.
 		gm.pauseMenu = Group("PauseMenu");
@@ -266,10 +260,10 @@ public static partial class Scenes
 		});
 		p.frontLeftWheel = Wheel("Left", 0.8f);
 		p.frontRightWheel = Wheel("Right", -0.8f);
-		p.frontLeftWheelSprite = TkR(v.Child("FrontLeftWheelSprite").At(front, 0.1f, 0.8f), "Wheel").gameObject;
-		p.frontRightWheelSprite = TkR(v.Child("FrontRightWheelSprite").At(front, 0.1f, -0.8f), "Wheel").gameObject;
-		p.VehicleSprite = TkR(v.Child("VehicleSprite"), Range(1, 6)).gameObject;
-		if (cargo.Length > 0) p.cargoSprite = TkR(v.Child("CargoSprite").At(0f, 0.2f, 0f), cargo);
+		p.frontLeftWheelSprite = Build.Tk<tk2dSprite>(v.Child("FrontLeftWheelSprite").At(front, 0.1f, 0.8f), "Wheel").gameObject;
+		p.frontRightWheelSprite = Build.Tk<tk2dSprite>(v.Child("FrontRightWheelSprite").At(front, 0.1f, -0.8f), "Wheel").gameObject;
+		p.VehicleSprite = Build.Tk<tk2dSprite>(v.Child("VehicleSprite"), Range(1, 6)).gameObject;
+		if (cargo.Length > 0) p.cargoSprite = Build.Tk<tk2dSprite>(v.Child("CargoSprite").At(0f, 0.2f, 0f), cargo);
 		p.autoRepairBar = v.Child("AutoRepairBar").At(-0.5f, 0.5f, 1.5f);
 		p.autoRepairBar.Add<MeshRenderer>(r => r.enabled = false);
 		for (int i = 0; i < 4; i++) Build.Go("PP" + (i + 1), v, layer: 9).At(i < 2 ? corner : -corner, 0f, i % 2 == 0 ? 0.8f : -0.8f).Box(0.2f, 0.2f, 0.2f, true);
@@ -287,7 +281,6 @@ public static partial class Scenes
 		GameObject prefab = Engine.Prefab(() =>
 		{
 			GameObject k = Build.Go(walker);
-			k.Add<MeshRenderer>();
 			var s = Build.Tk<tk2dAnimatedSprite>(k, walker + "1", walker + "2", walker + "3");
 			s.anim = tk2dSpriteAnimation.Create(new tk2dSpriteAnimationClip("Walk", 6f, tk2dSpriteAnimationClip.WrapMode.Loop, walker + "1", walker + "2", walker + "3"));
 			k.Add<TweenObject>();

@@ -44,7 +44,6 @@ namespace UnityEngine
 		internal bool seen;
 		public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
 		public Material[] materials { get { return new[] { sharedMaterial }; } set { sharedMaterial = value.FirstOrDefault(); } }
-		public bool isVisible { get { return seen; } }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -96,7 +95,6 @@ namespace UnityEngine
 	// A plain top-down camera: it looks down the y axis; orthographicSize world units span half the screen height.
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 5f, fieldOfView = 60f, depth;
 		public static Camera main
 		{

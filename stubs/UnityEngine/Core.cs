@@ -15,7 +15,6 @@ namespace UnityEngine
 		readonly int id = ++nextId;
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }
-		public int GetInstanceID() { return id; }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 		public override bool Equals(object o) { return ReferenceEquals(this, o); }
 		public override int GetHashCode() { return id; }
@@ -86,7 +85,6 @@ namespace UnityEngine
 			selfActive = value;
 			Engine.RefreshActive(this);
 		}
-		public void SetActiveRecursively(bool value) { foreach (Transform t in transform.Descendants(true)) t.gameObject.SetActive(value); }
 		public bool CompareTag(string t) { return tag == t; }
 
 		public Component AddComponent(Type type)
@@ -202,10 +200,8 @@ namespace UnityEngine
 		public static void print(object message) { Debug.Log(message); }
 
 		public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Invocation { target = this, method = methodName, at = Time.time + time, repeat = -1 }); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.invokes.Add(new Engine.Invocation { target = this, method = methodName, at = Time.time + time, repeat = repeatRate }); }
 		public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.target == this); }
 		public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.target == this && i.method == methodName); }
-		public bool IsInvoking(string methodName) { return Engine.invokes.Any(i => i.target == this && i.method == methodName); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartRoutine(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -215,8 +211,6 @@ namespace UnityEngine
 			if (!found) Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 			return result is IEnumerator e ? Engine.StartRoutine(this, e, methodName) : null;
 		}
-		public void StopCoroutine(string methodName) { Engine.routines.ForEach(r => { if (r.owner == this && r.method == methodName) r.done = true; }); }
-		public void StopAllCoroutines() { Engine.routines.ForEach(r => { if (r.owner == this) r.done = true; }); }
 	}
 
 	public class YieldInstruction { }
@@ -226,12 +220,9 @@ namespace UnityEngine
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get { return !Engine.LoadPending; } }
 		public float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation = true;
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's physics: box and sphere colliders, rigidbodies and joints moved plainly each fixed step, sphere queries, trigger and collision messages.
+// Stand-in for UnityEngine's physics: box colliders, rigidbodies and joints moved plainly each fixed step, sphere queries, trigger and collision messages.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -12,14 +12,6 @@ namespace UnityEngine
 		{
 			get { for (Transform t = transform; t != null; t = t.parent) { Rigidbody r = t.GetComponent<Rigidbody>(); if (r != null) return r; } return null; }
 		}
-		public Bounds bounds
-		{
-			get
-			{
-				Physics.Shape s = Place();
-				return new Bounds(s.c, 2f * (s.r >= 0f ? Vector3.one * s.r : Physics.Abs(s.x * s.h.x) + Physics.Abs(s.y * s.h.y) + Physics.Abs(s.z * s.h.z)));
-			}
-		}
 		internal abstract Physics.Shape Place();
 	}
 
@@ -29,18 +21,7 @@ namespace UnityEngine
 		internal override Physics.Shape Place()
 		{
 			Transform t = transform; Quaternion q = t.rotation;
-			return new Physics.Shape { c = t.TransformPoint(center), h = Physics.Abs(Vector3.Scale(size, t.lossyScale)) * 0.5f, x = q * Vector3.right, y = q * Vector3.up, z = q * Vector3.forward, r = -1f };
-		}
-	}
-
-	public class SphereCollider : Collider
-	{
-		public Vector3 center;
-		public float radius = 0.5f;
-		internal override Physics.Shape Place()
-		{
-			Vector3 s = Physics.Abs(transform.lossyScale);
-			return new Physics.Shape { c = transform.TransformPoint(center), r = radius * Mathf.Max(s.x, Mathf.Max(s.y, s.z)) };
+			return new Physics.Shape { c = t.TransformPoint(center), h = Physics.Abs(Vector3.Scale(size, t.lossyScale)) * 0.5f, x = q * Vector3.right, y = q * Vector3.up, z = q * Vector3.forward };
 		}
 	}
 
@@ -48,7 +29,6 @@ namespace UnityEngine
 	{
 		public Vector3 velocity;
 		public bool isKinematic, useGravity = true;
-		public float mass = 1f;
 		internal bool moveSet, turnSet;
 		internal Vector3 movePosition, moveFrom, stepVelocity;
 		internal Quaternion moveRotation, turnFrom;
@@ -63,7 +43,6 @@ namespace UnityEngine
 		internal Vector3 offset;
 	}
 	public class HingeJoint : Joint { }
-	public class FixedJoint : Joint { }
 
 	public class Collision
 	{
@@ -84,8 +63,8 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		// World shape: a sphere of radius r when r >= 0, else a box with half sizes h along the unit axes x, y, z.
-		internal struct Shape { internal Vector3 c, h, x, y, z; internal float r; }
+		// World shape: a box with half sizes h along the unit axes x, y, z.
+		internal struct Shape { internal Vector3 c, h, x, y, z; }
 		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = -1)
@@ -218,18 +197,14 @@ namespace UnityEngine
 			if (r != null && r.gameObject != g) r.gameObject.SendMessage(msg, arg, SendMessageOptions.DontRequireReceiver);
 		}
 
-		static bool Hits(Shape a, Vector3 p, float r, float e = 0f)
+		static bool Hits(Shape a, Vector3 p, float r)
 		{
-			r = Mathf.Max(0f, r - e);
-			if (a.r >= 0f) return (a.c - p).sqrMagnitude <= (a.r + r) * (a.r + r);
 			Vector3 d = p - a.c;
 			Vector3 q = a.c + a.x * Mathf.Clamp(Vector3.Dot(d, a.x), -a.h.x, a.h.x) + a.y * Mathf.Clamp(Vector3.Dot(d, a.y), -a.h.y, a.h.y) + a.z * Mathf.Clamp(Vector3.Dot(d, a.z), -a.h.z, a.h.z);
 			return (q - p).sqrMagnitude <= r * r;
 		}
 		static bool Touch(Shape a, Shape b, float e = 0f)
 		{
-			if (a.r >= 0f) return Hits(b, a.c, a.r, e);
-			if (b.r >= 0f) return Hits(a, b.c, b.r, e);
 			Vector3 d = b.c - a.c;
 			float s = a.h.magnitude + b.h.magnitude;
 			if (d.sqrMagnitude > s * s) return false;

@@ -55,10 +55,8 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position, deltaPosition;
 		public TouchPhase phase;
-		public int tapCount;
 	}
 
 	public static class Input
@@ -68,15 +66,9 @@ namespace UnityEngine
 		public static bool buttonHeld;
 		static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
 		static bool buttonDown, buttonUp;
-		public static int touchCount { get { return touches.Length; } }
-		public static Touch GetTouch(int i) { return touches[i]; }
 		public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
 		public static bool GetButtonDown(string button) { return button == "Fire1" && buttonDown; }
 		public static bool GetButtonUp(string button) { return button == "Fire1" && buttonUp; }
-		public static bool GetButton(string button) { return button == "Fire1" && buttonHeld; }
-		public static bool GetMouseButton(int b) { return b == 0 && buttonHeld; }
-		public static bool GetMouseButtonDown(int b) { return b == 0 && buttonDown; }
-		public static bool GetMouseButtonUp(int b) { return b == 0 && buttonUp; }
 
 		// The host's side: what the player did this frame.
 		public static void ReleaseKey(KeyCode key) { keysUp.Add(key); }
@@ -130,7 +122,6 @@ namespace UnityEngine
 		public static void SetString(string key, string value) { Values[key] = value; }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static void DeleteKey(string key) { Values.Remove(key); }
-		public static void DeleteAll() { Values.Clear(); }
 		public static void Save()
 		{
 			if (file == null) return;

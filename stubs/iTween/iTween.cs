@@ -4,7 +4,6 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-	public enum EaseType { linear }
 
 	string type;
 	Hashtable args;
