@@ -70,6 +70,7 @@ public static class Host
 				if (moved == null) { Console.WriteLine("no object " + a[1]); return true; }
 				moved.transform.position = new Vector3(F(a[2]), F(a[3]), F(a[4]));
 				break;
+			case "screen": Screen.width = (int)F(a[1]); Screen.height = (int)F(a[2]); break;
 			case "show": Show(rest); return true;
 			case "prefs":
 				foreach (var kv in PlayerPrefs.All()) Console.WriteLine(kv.Key + " = " + Convert.ToString(kv.Value, CultureInfo.InvariantCulture));
@@ -151,7 +152,7 @@ public static class Host
 		GameObject g = FindAny(name);
 		if (g == null) { Console.WriteLine("no object " + name); return; }
 		Vector3 p = g.transform.position;
-		string s = name + ": " + (g.activeInHierarchy ? "active" : "inactive") + ", position " + p + ", rotation " + g.transform.eulerAngles;
+		string s = name + ": " + (g.activeInHierarchy ? "active" : "inactive") + ", position " + p + ", rotation " + g.transform.eulerAngles + ", scale " + g.transform.localScale.ToString("F3");
 		if (g.transform.childCount > 0) s += ", children " + g.transform.childCount;
 		UILabel label = g.GetComponent<UILabel>();
 		if (label != null) s += ", text \"" + label.text + "\"";

@@ -166,14 +166,11 @@ public class AmbientTests
 		Transform frame = T("StretchInverseFrame");
 		float x = frame.localScale.x;
 		Assert.Equal(1f, frame.lossyScale.x / frame.lossyScale.y, 3);
-		try
-		{
-			Screen.width = 1136;
-			Support.Run("wait 0.1");
-			Assert.True(frame.localScale.x < x);
-			Assert.Equal(1f, frame.lossyScale.x / frame.lossyScale.y, 3);
-		}
-		finally { Screen.width = 960; }
+		Support.Run("screen 640 960", "wait 0.1");
+		Assert.True(frame.localScale.x > x);
+		Assert.Equal(1f, frame.lossyScale.x / frame.lossyScale.y, 3);
+		Support.Run("screen 960 640", "wait 0.1");
+		Assert.Equal(x, frame.localScale.x, 3);
 	}
 
 	[Fact]

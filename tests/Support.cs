@@ -20,6 +20,8 @@ public static class Support
 		PlayerPrefs.Path = null;
 		SettingsControl.IsDemo = false;
 		PlayerVehicle.vehicleSpeed = 0f;
+		Screen.width = 960;
+		Screen.height = 640;
 		return Capture(() => Host.Boot(scene, edit));
 	}
 
