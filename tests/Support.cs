@@ -20,6 +20,7 @@ public static class Support
 		PlayerPrefs.Path = null;
 		SettingsControl.IsDemo = false;
 		PlayerVehicle.vehicleSpeed = 0f;
+		PlayerVehicle.location = Vector3.zero;
 		Screen.width = 960;
 		Screen.height = 640;
 		return Capture(() => Host.Boot(scene, edit));

@@ -29,6 +29,15 @@ public class TrafficTests
 		Assert.True(car.GetComponent<MoveToObject>().enabled && car.collider.enabled);
 	}
 
+	// On a fresh start the first pass runs round (0,0,0), beside chapter 4's first spot: no car may start under the bus.
+	[Fact]
+	public void ChapterFourLevelOneDrivesOffItsStartSpotUnderGas()
+	{
+		MenuTests.ToCases("Case1Progress=3");
+		Support.Run("tap 0", "tap StartCase", "tap Ch4:Lv1", "wait 0.1", "tap PopUpOkButton", "press SliderBar", "drag SliderBar 0 60", "wait 4");
+		Assert.True(Flat(PlayerVehicle.location, new Vector3(0f, 0f, 6f)) > 5f);
+	}
+
 	[Fact]
 	public void CarsDriveTheirPathNodeAfterNodeDownTheNumbers()
 	{

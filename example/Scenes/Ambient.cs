@@ -1,5 +1,6 @@
 // The chapter scenes' traffic (AI cars, roads, junctions) and ambient content: birds, fans, walkers, shadows,
 // backgrounds, a look camera, a stretched panel, the airport plane and the trophy cabinet.
+using System.Linq;
 using UnityEngine;
 
 public static partial class Scenes
@@ -38,18 +39,19 @@ public static partial class Scenes
 			car.Add<FakeShadow>(f => { f.vehicleGO = car.transform; f.shadowGO = shadow.transform; f.shadowOffset = new Vector3(0.08f, -0.05f, -0.08f); });
 		}
 		GameObject roads = Build.Go("Roads");
+		Transform spots = GameObject.Find("ParkingSpots").transform;
 		var paths = new System.Collections.Generic.List<GameObject>();
 		// Behind each row's first spot, a short loop along the row whose lanes run where a vehicle's corners are.
 		foreach (float z in rows[chapter - 1])
 		{
-			paths.Add(Road(roads, -0.5f, z + 0.8f, -8.5f, z - 0.8f));
+			paths.Add(Road(roads, spots, -0.5f, z + 0.8f, -8.5f, z - 0.8f));
 			Junction(roads, new Vector3(-6.5f, 0f, z), 90f, 0f, 270f, 180f);
 		}
 		foreach (string r in chapterRoads[chapter - 1].Split(','))
 		{
 			float[] c = Numbers(r);
-			paths.Add(Road(roads, c[0] + 0.8f, c[1] + 0.8f, c[2] - 0.8f, c[3] - 0.8f));
-			paths.Add(Road(roads, c[2] + 0.8f, c[1] - 0.8f, c[0] - 0.8f, c[3] + 0.8f));
+			paths.Add(Road(roads, spots, c[0] + 0.8f, c[1] + 0.8f, c[2] - 0.8f, c[3] - 0.8f));
+			paths.Add(Road(roads, spots, c[2] + 0.8f, c[1] - 0.8f, c[0] - 0.8f, c[3] + 0.8f));
 		}
 		float[] e = Numbers(chapterRoads[chapter - 1].Split(',')[0]);
 		Junction(roads, new Vector3(e[2], 0f, (e[1] + e[3]) / 2f), 0f, 180f, 270f);
@@ -57,7 +59,9 @@ public static partial class Scenes
 	}
 
 	// A one-way loop round the rectangle from corner (x0, z0) along x first; cars drive it against the node numbers.
-	static GameObject Road(GameObject parent, float x0, float z0, float x1, float z1)
+	// A node on a parking spot is only a mark that cars drive through: it has no collider on layer 10, so AICarManager
+	// never starts a car on it, wherever the player was last, and none starts inside or against a vehicle on a spot.
+	static GameObject Road(GameObject parent, Transform spots, float x0, float z0, float x1, float z1)
 	{
 		GameObject road = Build.Go("Road" + (parent.transform.childCount + 1), parent);
 		Vector3[] c = { new Vector3(x0, 0f, z0), new Vector3(x1, 0f, z0), new Vector3(x1, 0f, z1), new Vector3(x0, 0f, z1) };
@@ -69,7 +73,8 @@ public static partial class Scenes
 			for (int j = 0; j < steps; j++)
 			{
 				Vector3 p = Vector3.Lerp(a, b, j / (float)steps);
-				Build.Go((++n).ToString(), road, layer: 10).At(p.x, 0f, p.z).Box(0.3f, 0.3f, 0.3f, true);
+				GameObject node = Build.Go((++n).ToString(), road, layer: 10).At(p.x, 0f, p.z);
+				if (!spots.Cast<Transform>().Any(s => Mathf.Abs(p.x - s.position.x) < 5f && Mathf.Abs(p.z - s.position.z) < 5f)) node.Box(0.3f, 0.3f, 0.3f, true);
 			}
 		}
 		road.Add<PathGen>();
