@@ -161,6 +161,17 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void ChoosingAPackLevelInItsGridStartsItFromItsData()
+	{
+		MenuTests.ToCases("Ch1Unlocked=1", "Case2Progress=6");
+		Support.Run("swipe -250", "wait 1", "tap 1", "tap StartCase", "tap Ch3:Lv7", "wait 0.1");
+		Assert.Equal("Chapter_03_911", Application.loadedLevelName);
+		Assert.Equal(("Case 2", " : LEVEL 7"), (Text("PopUpChapterName"), Text("PopUpLevelNumber")));
+		Assert.Equal("There is a fire down the street. Get the fire engine to the marked spot.", Text("PopUpText"));
+		Assert.Equal(("PlayerVehicle_FireEngine(Clone)", new Vector3(0f, 0f, 24f)), (Vehicle.name, Vehicle.position));
+	}
+
+	[Fact]
 	public void AStartSpotElsewhereMovesTheVehicleThere()
 	{
 		Play(4, 4);
