@@ -118,6 +118,24 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void FlipSteeringInTheDemoShowsTheWheelOfTheStoredSide()
+	{
+		ToMainMenu();
+		Support.Run("tap TapToContinue", "wait 0.1", "tap FlipSteering");
+		Assert.Equal("LeftHanded", PlayerPrefs.GetString("ControlMode"));
+		Assert.True(On("SteeringWheelLeft") && !On("SteeringWheelRight"));
+	}
+
+	// The case menu started on its own, with no ad manager from the splash.
+	[Fact]
+	public void TheSettingsDemoRunsWithoutTheAdManager()
+	{
+		string o = Support.Start("ChapterMenu") + Support.Run("wait 0.1", "tap FlipSteering");
+		Assert.DoesNotContain("Exception", o);
+		Assert.True(On("Settings") && On("SteeringWheelLeft"));
+	}
+
+	[Fact]
 	public void SettingsChooseControlsFlipSteeringAndKeepTiltSensitivityInRange()
 	{
 		ToCases();

@@ -89,6 +89,8 @@ public class PromoPushTests
 		Assert.Equal(4, GoogleCloudMessaging.getBadge());
 		Assert.True(Badge.activeSelf);
 		Assert.Equal("4", BadgeText);
+		Support.Run("push {\"badge\":\"6\",\"open_url\":\"\"}", "wait 2.1");
+		Assert.Equal("6", BadgeText);
 	}
 
 	[Fact]

@@ -19,6 +19,7 @@ public static class Support
 	{
 		PlayerPrefs.Path = null;
 		SettingsControl.IsDemo = false;
+		AdAndIAPManager.manager = null;
 		PlayerVehicle.vehicleSpeed = 0f;
 		PlayerVehicle.location = Vector3.zero;
 		Screen.width = 960;

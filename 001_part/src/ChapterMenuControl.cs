@@ -815,9 +815,7 @@ public class ChapterMenuControl : MonoBehaviour {
 		// The key includes the trailing " : ". The analytics dashboards group by this exact
 		// string.
 		parameters.Add("Source : ", source);
-		// Called directly, with no null check on the manager, unlike the AddFlurryLog helpers.
-		AdAndIAPManager.manager.AddFlurryLogWithParameters("Settings",
-			parameters);
+		AddFlurryLog("Settings", parameters);
 		
 		if(GameManager.freeAutoRepairClicked)
 		{
@@ -1399,7 +1397,7 @@ public class ChapterMenuControl : MonoBehaviour {
 				break;
 			
 			case "settings":
-				settingsButton.spriteName = "SETTINGS-N";
+				settingsButton.spriteName = "SETTINGS-P";
 				topLeftText.text = "SETTINGS";
 				ToggleBannerAd(false);
 				break;

@@ -790,6 +790,7 @@ public class GameManager : MonoBehaviour
 								tempObject = (GameObject)Instantiate(playerVehicles[int.Parse(levelData.checkpoints[currentCheckPointNumber].vehicleSpriteNo)], playerVehicle.transform.position, playerVehicle.transform.rotation);
 								Destroy(playerVehicle);
 								playerVehicle = tempObject;
+								playerVehicleScript = playerVehicle.GetComponent<PlayerVehicle>();
                    			}
 
 							/*Updating the current vehicle types and also back up player checkpoint that is being carried (for sound playing mechanism)*/
@@ -1045,11 +1046,11 @@ ToggleGameHUD(false);
 		// level-over screen opens.
 		if( PlayGameServices.isSignedIn() )
 		{
-			GoogleSignInOutBG.gameObject.GetComponent<UISlicedSprite>().spriteName = "GPlusSignIn";
+			GoogleSignInOutBG.gameObject.GetComponent<UISlicedSprite>().spriteName = "GPlusSignOut";
 		}
 		else
 		{
-			GoogleSignInOutBG.gameObject.GetComponent<UISlicedSprite>().spriteName = "GPlusSignOut";
+			GoogleSignInOutBG.gameObject.GetComponent<UISlicedSprite>().spriteName = "GPlusSignIn";
 		}
 
 		// Logging flurry for level lose
@@ -1133,11 +1134,11 @@ ToggleGameHUD(false);
 	{
 		if( PlayGameServices.isSignedIn() )
 		{
-			GoogleSignInOutBG.gameObject.GetComponent<UISlicedSprite>().spriteName = "GPlusSignIn";
+			GoogleSignInOutBG.gameObject.GetComponent<UISlicedSprite>().spriteName = "GPlusSignOut";
 		}
 		else
 		{
-			GoogleSignInOutBG.gameObject.GetComponent<UISlicedSprite>().spriteName = "GPlusSignOut";
+			GoogleSignInOutBG.gameObject.GetComponent<UISlicedSprite>().spriteName = "GPlusSignIn";
 		}
 		
 		PlayerPrefs.SetInt("ChapterNumber", chapterNumber);
@@ -2285,7 +2286,7 @@ private void AutoRepairOnOffButtonClicked(GameObject button)
 		{
 			Dictionary<string, string> parameters = new Dictionary<string, string>();
 			parameters.Add("Source : ","Level Over Screen");
-			AdAndIAPManager.manager.AddFlurryLogWithParameters( "Settings", parameters );
+			AddFlurryLog( "Settings", parameters );
 		}
 		
 		if(freeAutoRepairClicked == true)

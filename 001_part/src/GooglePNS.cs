@@ -34,10 +34,12 @@ public class GooglePNS : MonoBehaviour {
 		showBadge();
 
 	}
+
+	void OnDestroy () {
+		GoogleCloudMessagingManager.notificationReceivedEvent -= onNotificationReceived;
+	}
 	
 	private void onNotificationReceived( Dictionary<string, object> jsonDict ) {
-		
-		GoogleCloudMessagingManager.notificationReceivedEvent -= onNotificationReceived;
 		
 		Debug.Log("notificationReceivedEvent...");
 		

@@ -45,7 +45,7 @@ public class Inters_Yoyo : MonoBehaviour
 		{
 			var reqData = MiniJSON.jsonDecode(req.text) as Hashtable;
 			var result = reqData["result"] as Hashtable;
-			var promo = result["ingame_promo"] as Hashtable;
+			var promo = result != null ? result["ingame_promo"] as Hashtable : null;
 
 			if(result != null)
 			{
@@ -62,10 +62,13 @@ public class Inters_Yoyo : MonoBehaviour
 				}
 			}
 
-			Debug.Log("ResultProm: " + promo["image_url"].ToString());
-			Debug.Log("ClickUrl: " + promo["click_url"].ToString());
+			if(promo != null)
+			{
+				Debug.Log("ResultProm: " + promo["image_url"].ToString());
+				Debug.Log("ClickUrl: " + promo["click_url"].ToString());
 
-			Application.OpenURL(promo["click_url"].ToString());
+				Application.OpenURL(promo["click_url"].ToString());
+			}
 		}
 	}
 

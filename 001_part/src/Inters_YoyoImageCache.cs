@@ -32,7 +32,7 @@ public class Inters_YoyoImageCache : MonoBehaviour
 		{
 			var reqData = MiniJSON.jsonDecode(req.text) as Hashtable;
 			var result = reqData["result"] as Hashtable;
-			var promo = result["ingame_promo"] as Hashtable;
+			var promo = result != null ? result["ingame_promo"] as Hashtable : null;
 
 			if(result != null)
 			{
@@ -48,9 +48,12 @@ public class Inters_YoyoImageCache : MonoBehaviour
 				}
 			}
 
-			wwwUrl = new WWW(promo["image_url"].ToString());
-			yield return wwwUrl;
-			bUrlLoad = true;
+			if(promo != null)
+			{
+				wwwUrl = new WWW(promo["image_url"].ToString());
+				yield return wwwUrl;
+				bUrlLoad = wwwUrl.error == null;
+			}
 		}
 	}
 

@@ -214,7 +214,8 @@ public class SettingsControl : MonoBehaviour
 			// The analytics parameter key "Source : " is sent exactly as written. Reports depend
 			// on this exact string.
 			param.Add("Source : ", src);
-			AdAndIAPManager.manager.AddFlurryLogWithParameters("Controls Selected - Tilt", param);
+			if (AdAndIAPManager.manager)
+				AdAndIAPManager.manager.AddFlurryLogWithParameters("Controls Selected - Tilt", param);
 			UpdateDrivingControls();
 		}
 		if (leftRight == "LeftHanded") 
@@ -224,16 +225,18 @@ public class SettingsControl : MonoBehaviour
 	  
 		print("DrivingMode = "+leftRight);
 		// In the walkthrough a flip also marks touch mode as selected and sets the wheel side
-		// directly.
+		// directly. In touch mode the side was already flipped and stored above.
 		if (IsDemo)
 		{
-			steeringFlipped = !steeringFlipped;
+			if (leftRight.Equals("Accelerometer"))
+				steeringFlipped = !steeringFlipped;
         	string leftRightDemo = steeringFlipped ? "LeftHanded" : "RightHanded";
 			SteeringModeSelected.SetActive(true);
 			TiltModeSelected.SetActive(false);
 			var param = new Dictionary<string, string>();
 			param.Add("Source : ", src);
-			AdAndIAPManager.manager.AddFlurryLogWithParameters("Controls Selected - Touch", param);
+			if (AdAndIAPManager.manager)
+				AdAndIAPManager.manager.AddFlurryLogWithParameters("Controls Selected - Touch", param);
         	
 			if (leftRightDemo == "RightHanded") 
             {

@@ -28,10 +28,11 @@ public class SplashScreenControl : MonoBehaviour {
 	// Update is called once per frame
 	void Update ()
 	{
-		// After the wait, the async load is requested every frame until the scene changes.
+		// After the wait, the async load is requested once.
 		if(Time.timeSinceLevelLoad > mainMenuLoadWaitTime)
 		{
 			Application.LoadLevelAsync("mainMenu");
+			enabled = false;
 		}
 	}
 }

@@ -36,9 +36,8 @@ public class TrophyMenuControl : MonoBehaviour {
 	#endregion
 	#region Update Loop
 	void Update () {
-		// Moves at most 0.02 times movementSpeed per frame, so the slide speed depends on frame
-		// rate.
-		trophiesHolderTransform.localPosition = Vector3.MoveTowards(trophiesHolderTransform.localPosition, targetPosition, 0.02f*movementSpeed);
+		// Moves at most movementSpeed a second, whatever the frame rate.
+		trophiesHolderTransform.localPosition = Vector3.MoveTowards(trophiesHolderTransform.localPosition, targetPosition, Time.deltaTime*movementSpeed);
 	}
 	#endregion
 	#region Button Methods
