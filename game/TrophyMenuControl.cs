@@ -72,7 +72,7 @@ public class TrophyMenuControl : MonoBehaviour {
 			trophieSprites[i].depth = 1;
 			// A chapter counts as complete only when its stored progress equals exactly 33554431;
 			// any other value, including the default 0 for a missing key, leaves the trophy dark.
-			if(PlayerPrefs.GetInt("Ch" + (i+1) + "Progress") == 33554431) {
+			if(PlayerPrefs.GetInt("Ch" + (i+1) + "Progress") == GameManager.kProgressAfterFinishingAllLevels) {
 				trophieSpriteBGs[i].atlas = trophyAtlas;
 				trophieSpriteBGs[i].enabled = true;
 				trophieSpriteBGs[i].spriteName = "TROPHY_LIGHT";
@@ -86,10 +86,10 @@ public class TrophyMenuControl : MonoBehaviour {
 		trophiesBackGround.spriteName = "TROPHY-BG";
 		// Index order here must match the chapter numbers tested in the loop above and in
 		// TrophyClicked.
-		trophieSprites[0].spriteName = PlayerPrefs.GetInt("Ch1Progress") == 33554431 ? "SBD-n" : "SBD-d";
-		trophieSprites[1].spriteName = PlayerPrefs.GetInt("Ch2Progress") == 33554431 ? "NYCD-N" : "NYCD-D";
-		trophieSprites[2].spriteName = PlayerPrefs.GetInt("Ch3Progress") == 33554431 ? "911-N" : "911-D";
-		trophieSprites[3].spriteName = PlayerPrefs.GetInt("Ch4Progress") == 33554431 ? "LAX-N" : "LAX-D";
+		trophieSprites[0].spriteName = PlayerPrefs.GetInt("Ch1Progress") == GameManager.kProgressAfterFinishingAllLevels ? "SBD-n" : "SBD-d";
+		trophieSprites[1].spriteName = PlayerPrefs.GetInt("Ch2Progress") == GameManager.kProgressAfterFinishingAllLevels ? "NYCD-N" : "NYCD-D";
+		trophieSprites[2].spriteName = PlayerPrefs.GetInt("Ch3Progress") == GameManager.kProgressAfterFinishingAllLevels ? "911-N" : "911-D";
+		trophieSprites[3].spriteName = PlayerPrefs.GetInt("Ch4Progress") == GameManager.kProgressAfterFinishingAllLevels ? "LAX-N" : "LAX-D";
 		
 		NGUITools.SetActive(leftArrowButton,false);
 		NGUITools.SetActive(rightArrowButton,true);
@@ -146,7 +146,7 @@ public class TrophyMenuControl : MonoBehaviour {
 		int trophyClicked = int.Parse(trophy.name);
 		
 		// Completed trophies show no message; the switch only sets text for chapters 1 to 4.
-		if(PlayerPrefs.GetInt("Ch" + trophyClicked + "Progress") != 33554431) {
+		if(PlayerPrefs.GetInt("Ch" + trophyClicked + "Progress") != GameManager.kProgressAfterFinishingAllLevels) {
 			NGUITools.SetActive(trophyMessage,true);
 			
 			// switch image name
