@@ -480,10 +480,10 @@ public class GameManager : MonoBehaviour
 					ToggleGameHUD(false);
 
 					popUpBGToBeReplaced = PopUpBG.gameObject.GetComponent<UISlicedSprite>();
-					string name = levelData.checkpoints[currentCheckPointNumber].popUpBGName;
-					if( name != null )
+					string popUpBGName = levelData.checkpoints[currentCheckPointNumber].popUpBGName;
+					if( popUpBGName != null )
 					{
-						popUpBGToBeReplaced.spriteName = name;
+						popUpBGToBeReplaced.spriteName = popUpBGName;
 					}
 					
 					NGUITools.SetActive(popUp, true);
@@ -651,9 +651,9 @@ public class GameManager : MonoBehaviour
                         {
                             print("Second!");
                             print("Chapter" + chapterNumber + " Level" + levelNumber);
-                            Dictionary<string, string> params1 = new Dictionary<string, string>();
-                            params1.Add("ChapterAndLevel", chapterNumber.ToString() + levelNumber.ToString());
-                            AddFlurryLog("Wrecked Car Pop Up", params1);
+                            Dictionary<string, string> parameters = new Dictionary<string, string>();
+                            parameters.Add("ChapterAndLevel", chapterNumber.ToString() + levelNumber.ToString());
+                            AddFlurryLog("Wrecked Car Pop Up", parameters);
 
                             PlayerPrefs.SetInt("FirstWreck", 1);
 							
@@ -704,12 +704,12 @@ public class GameManager : MonoBehaviour
 					playTime = playTime + Time.deltaTime;
 	
 					// Count down all of it in seconds
-					minutes = (int)(Mathf.RoundToInt(timeToCompleteLevel - playTime))/60;
-					seconds = (int)(Mathf.RoundToInt(timeToCompleteLevel - playTime)) - minutes * 60;
+					minutes = Mathf.RoundToInt(timeToCompleteLevel - playTime)/60;
+					seconds = Mathf.RoundToInt(timeToCompleteLevel - playTime) - minutes * 60;
 			
 					//Clamp the numbers so that they don't display -1 at the end
-					minutes = (int)Mathf.Clamp(minutes, 0, 1000);
-					seconds = (int)Mathf.Clamp(seconds, 0, 1000);
+					minutes = Mathf.Clamp(minutes, 0, 1000);
+					seconds = Mathf.Clamp(seconds, 0, 1000);
 
 					// Update the label count for the minutes left
 					if (previousMinutes != minutes)
@@ -1064,7 +1064,7 @@ ToggleGameHUD(false);
 		
 		// Every 20 levels in game order form one case. For example, levels 1–20 give 1 and 21–40
 		// give 2. A multiple of 20 still belongs to the lower case, so 20 gives case 1, not 2.
-		int tempCaseNo = (int)(levelNumberinGame / 20) + 1;
+		int tempCaseNo = levelNumberinGame / 20 + 1;
 		if(levelNumberinGame % 20 == 0)
 		{
 			
@@ -1073,9 +1073,9 @@ ToggleGameHUD(false);
 		
 		Debug.Log("Case No : " + tempCaseNo);
 		
-		int tempScore = PlayerPrefs.GetInt("Case"+tempCaseNo+"Progress");
+		int savedCaseProgress = PlayerPrefs.GetInt("Case"+tempCaseNo+"Progress");
 		// Case progress only grows. A lower level index never overwrites a higher saved one.
-		if(tempScore < progressIndex)
+		if(savedCaseProgress < progressIndex)
 		{
 			PlayerPrefs.SetInt("Case" + tempCaseNo +"Progress", progressIndex);
 			PlayerPrefs.Save();
@@ -1146,8 +1146,8 @@ ToggleGameHUD(false);
 		// hide the banner ad
 		MoPubAndroid.hideBanner(true);
 		
-		int levelNumberinPack = PlayerPrefs.GetInt("LoadingLevel");
-		print("LevelComplete = " + levelNumberinPack);
+		int loadingLevel = PlayerPrefs.GetInt("LoadingLevel");
+		print("LevelComplete = " + loadingLevel);
 		print("Level Complete. Chapter Number = " + chapterNumber);
 		print("Level Complete. Loading Level = " + PlayerPrefs.GetInt("LoadingLevel"));
 		
@@ -1233,7 +1233,7 @@ ToggleGameHUD(false);
 		int progressIndexComp = GetLevelNumberWithinCurrentPack();
 		int levelNumberinGameComp = GetLevelNumberinGame();
 		
-		int tempCaseNoComp = (int)(levelNumberinGameComp / 20) + 1;
+		int tempCaseNoComp = levelNumberinGameComp / 20 + 1;
 		if(levelNumberinGameComp % 20 == 0)
 		{
 			
@@ -1242,8 +1242,8 @@ ToggleGameHUD(false);
 		
 		Debug.Log("Case No : " + tempCaseNoComp);
 		
-		int tempScoreComp = PlayerPrefs.GetInt("Case"+tempCaseNoComp+"Progress");
-		if(tempScoreComp < progressIndexComp)
+		int savedCaseProgressComp = PlayerPrefs.GetInt("Case"+tempCaseNoComp+"Progress");
+		if(savedCaseProgressComp < progressIndexComp)
 		{
 			PlayerPrefs.SetInt("Case" + tempCaseNoComp +"Progress", progressIndexComp);
 			PlayerPrefs.Save();
@@ -1343,20 +1343,20 @@ ToggleGameHUD(false);
 		UpdateSoundButtonDisplay(levelOverScreensoundButton);
 		
 		// update progress in player prefs
-		int progressIndex = 1 << (levelNumberinPack - 1);
-		print("levelNumber - 1 = " + (levelNumberinPack - 1) );
-		print("LevelCompletionMask = " + (1 << (levelNumberinPack - 1)));
+		int levelCompletionMask = 1 << (loadingLevel - 1);
+		print("levelNumber - 1 = " + (loadingLevel - 1) );
+		print("LevelCompletionMask = " + (1 << (loadingLevel - 1)));
 		
 		int chapterProgress = PlayerPrefs.GetInt("Ch" + chapterNumber + "Progress");
 		
 		print("LevelComplete - chapterProgress: " + chapterProgress + "  chapterNumber: " + chapterNumber + "  levelNumber: " + levelNumb
-			  + "  levelCompletionMask: " + progressIndex + "\n" );		
+			  + "  levelCompletionMask: " + levelCompletionMask + "\n" );		
 		
 		// The bit is set and saved only the first time this level is completed.
-		if( (chapterProgress & progressIndex) == 0 )
+		if( (chapterProgress & levelCompletionMask) == 0 )
 		{
-			chapterProgress = chapterProgress | progressIndex;
-			print("chapterProgress |= levelCompletionMask = " + (chapterProgress |= progressIndex));
+			chapterProgress = chapterProgress | levelCompletionMask;
+			print("chapterProgress |= levelCompletionMask = " + (chapterProgress |= levelCompletionMask));
 			
 			PlayerPrefs.SetInt("Ch" + chapterNumber + "Progress", chapterProgress);				
 			PlayerPrefs.Save();
@@ -1366,8 +1366,8 @@ ToggleGameHUD(false);
 			// This branch changes only the local copy and never saves it. On a replay it clears
 			// this level's bit, so the full-mask test below fails and the chapter-complete screen
 			// is not shown again.
-			chapterProgress = chapterProgress & ~progressIndex;
-			print("chapterProgress &= ~levelCompletionMask = " + (chapterProgress &= ~progressIndex));
+			chapterProgress = chapterProgress & ~levelCompletionMask;
+			print("chapterProgress &= ~levelCompletionMask = " + (chapterProgress &= ~levelCompletionMask));
 		}
 		
 		// toggle top right buttons to indicate chapter completion screen - however, still behind this screen.
@@ -1464,8 +1464,7 @@ ToggleGameHUD(false);
 	{
 		// Levels interleave across the four chapters in game order. For example, chapter 2 level 3
 		// becomes (3-1)*4 + 2 = 10.
-		int levelNum = (levelNumber-1)*4 + chapterNumber;
-		return levelNum;
+		return (levelNumber-1)*4 + chapterNumber;
 	}
 	
 	//==================================================	
@@ -1937,8 +1936,8 @@ private void AutoRepairOnOffButtonClicked(GameObject button)
 			{
 				//  Enable the Green "ON / OFF" sprite
 				button = GameObject.Find("GreenOnOff");
-				UISprite star2Sprite = button.GetComponent<UISprite>();
-				star2Sprite.enabled = true;
+				UISprite greenOnOffSprite = button.GetComponent<UISprite>();
+				greenOnOffSprite.enabled = true;
 				
 				// Update the image to be "ON" or "OFF" depending on previous user selection
 				button.GetComponent<UISprite>().spriteName = (PlayerPrefs.GetInt("AutoRepairOn") == 1 ? "AUTO-REPAIR-ON" : "AUTO-REPAIR-OFF");
@@ -1955,13 +1954,13 @@ private void AutoRepairOnOffButtonClicked(GameObject button)
 				button.GetComponent<BoxCollider>().center = new Vector3(9.5f, 4,0);
 				button.GetComponent<BoxCollider>().size = new Vector3(561,110,0);
 
-				UISlicedSprite SpriteComponent = button.GetComponentInChildren<UISlicedSprite>();
-				SpriteComponent.spriteName = "BUY-AUTO-REPAIR";
+				UISlicedSprite buyBannerSprite = button.GetComponentInChildren<UISlicedSprite>();
+				buyBannerSprite.spriteName = "BUY-AUTO-REPAIR";
 				
 				//  Disable the Green "ON / OFF" sprite
 				button = GameObject.Find("GreenOnOff");
-				UISprite star2Sprite = button.GetComponent<UISprite>();
-				star2Sprite.enabled = false;
+				UISprite greenOnOffSprite = button.GetComponent<UISprite>();
+				greenOnOffSprite.enabled = false;
 				
 				// Disable the Auto Repair Count Background
 				button = GameObject.Find("CountBG");
@@ -2046,7 +2045,7 @@ private void AutoRepairOnOffButtonClicked(GameObject button)
         {
             return;
         }
-		int levelInPack4 = PlayerPrefs.GetInt("LoadingLevel");
+		int loadingLevel = PlayerPrefs.GetInt("LoadingLevel");
 		int packNo = 0;
 
 		
@@ -2055,7 +2054,7 @@ private void AutoRepairOnOffButtonClicked(GameObject button)
 		ToggleBannerAd(false);
 
 		
-		print("NextButtonClicked-Start: Case - " + chapterNumber + " Level - " + levelInPack4 + "\n");
+		print("NextButtonClicked-Start: Case - " + chapterNumber + " Level - " + loadingLevel + "\n");
 
 		switch(chapterNumber)
 		{
@@ -2066,7 +2065,7 @@ private void AutoRepairOnOffButtonClicked(GameObject button)
 			{
 				// The last level numbers of packs 0..4. A LoadingLevel at or below an entry
 				// belongs to that pack.
-				int[] chapter4Progress = new int[] {5,10,15,20,25};
+				int[] packLastLevels = new int[] {5,10,15,20,25};
 				
 				if( PlayerPrefs.GetInt("FromStarterSection") == 1 )
 				{
@@ -2077,7 +2076,7 @@ private void AutoRepairOnOffButtonClicked(GameObject button)
 					// get the correct packNo
 					for (int i = 0; i < 5; i++)
 					{
-						if(levelInPack4 <= chapter4Progress[i])
+						if(loadingLevel <= packLastLevels[i])
 						{
 							packNo = i;
 							break;
@@ -2089,7 +2088,7 @@ private void AutoRepairOnOffButtonClicked(GameObject button)
 				
 				bool createLevel = false;
 				// case 5 ( after pack 4 is finished)
-				if( levelInPack4 < chapter4Progress[packNo] )
+				if( loadingLevel < packLastLevels[packNo] )
 				{
 					createLevel = true;
 				}
@@ -2135,7 +2134,7 @@ private void AutoRepairOnOffButtonClicked(GameObject button)
 						break;
 					}
 					PlayerPrefs.SetInt("LoadingChapter", packNo);
-					PlayerPrefs.SetInt("LoadingLevel", levelInPack4+1);
+					PlayerPrefs.SetInt("LoadingLevel", loadingLevel+1);
 					print("Screwing up here with LoadingLevel = " + PlayerPrefs.GetInt("LoadingLevel"));
 					PlayerPrefs.Save();
 					ToggleLoadingScreen(loadingScreen, true);
@@ -2267,7 +2266,7 @@ private void AutoRepairOnOffButtonClicked(GameObject button)
 		}
 		AddFlurryLog("Achievement", parameters);
 		
-		// isSignedIn is only assigned at its declaration in the code shown, so this path sets
+		// isSignedIn is only assigned at its declaration, so this path sets
 		// waitingToAuthenticate, and Update opens achievements after sign-in.
 		if(isSignedIn)
 		{
@@ -2511,8 +2510,8 @@ private void AutoRepairOnOffButtonClicked(GameObject button)
 			chapterNameSt = "Robbery";
 			break;
 		}
-		int levelNumber = GetLevelNumberWithinCurrentPack();
-		chapterNameSt = string.Format("{0} : LEVEL {1}", chapterNameSt, levelNumber );
+		int levelNumberInPack = GetLevelNumberWithinCurrentPack();
+		chapterNameSt = string.Format("{0} : LEVEL {1}", chapterNameSt, levelNumberInPack );
 		
 		return chapterNameSt;
 	}
@@ -2969,9 +2968,9 @@ private void AutoRepairOnOffButtonClicked(GameObject button)
 		Color inActiveColor = new Vector4(0.38f, 0.38f, 0.38f, 1);
 		
 		// NGUI labels for buttons
-		UILabel autoRepairButtonLabel1 = autoRepair25Button.transform.parent.Find("25AutoRepairsButtonLabel").GetComponent<UILabel>();
-		UILabel autoRepairButtonLabel2 = autoRepair60Button.transform.parent.Find("60AutoRepairsButtonLabel").GetComponent<UILabel>();
-		UILabel autoRepairButtonLabel3 = unlimitedAutoRepairButton.transform.parent.Find("UnlimitedAutoRepairsButtonLabel").GetComponent<UILabel>();
+		UILabel autoRepair25ButtonLabel = autoRepair25Button.transform.parent.Find("25AutoRepairsButtonLabel").GetComponent<UILabel>();
+		UILabel autoRepair60ButtonLabel = autoRepair60Button.transform.parent.Find("60AutoRepairsButtonLabel").GetComponent<UILabel>();
+		UILabel unlimitedAutoRepairButtonLabel = unlimitedAutoRepairButton.transform.parent.Find("UnlimitedAutoRepairsButtonLabel").GetComponent<UILabel>();
 		
 		UILabel chapter1234ButtonLabel = chapters1234Button.transform.parent.Find("Chapter1234ButtonLabel").GetComponent<UILabel>();
 		
@@ -2984,42 +2983,42 @@ private void AutoRepairOnOffButtonClicked(GameObject button)
 		{
 			autoRepair25Button.collider.enabled = false;
 			autoRepair25Button.spriteName = "Buy_Disabled";
-			if(autoRepairButtonLabel1)
+			if(autoRepair25ButtonLabel)
 			{
-				autoRepairButtonLabel1.color = inActiveColor;
+				autoRepair25ButtonLabel.color = inActiveColor;
 			}
 			autoRepair60Button.collider.enabled = false;
 			autoRepair60Button.spriteName = "Buy_Disabled";
-			if(autoRepairButtonLabel2)
+			if(autoRepair60ButtonLabel)
 			{
-				autoRepairButtonLabel2.color = inActiveColor;
+				autoRepair60ButtonLabel.color = inActiveColor;
 			}
 			unlimitedAutoRepairButton.collider.enabled = false;
 			unlimitedAutoRepairButton.spriteName = "Buy_Disabled";
-			if(autoRepairButtonLabel3)
+			if(unlimitedAutoRepairButtonLabel)
 			{
-				autoRepairButtonLabel3.color = inActiveColor;
+				unlimitedAutoRepairButtonLabel.color = inActiveColor;
 			}
 		}
 		else
 		{
 			autoRepair25Button.collider.enabled = true;
 			autoRepair25Button.spriteName = "Buy";
-			if(autoRepairButtonLabel1)
+			if(autoRepair25ButtonLabel)
 			{
-				autoRepairButtonLabel1.color = activeColor;
+				autoRepair25ButtonLabel.color = activeColor;
 			}
 			autoRepair60Button.collider.enabled = true;
 			autoRepair60Button.spriteName = "Buy";
-			if(autoRepairButtonLabel2)
+			if(autoRepair60ButtonLabel)
 			{
-				autoRepairButtonLabel2.color = activeColor;
+				autoRepair60ButtonLabel.color = activeColor;
 			}
 			unlimitedAutoRepairButton.collider.enabled = true;
 			unlimitedAutoRepairButton.spriteName = "Buy";
-			if(autoRepairButtonLabel3)
+			if(unlimitedAutoRepairButtonLabel)
 			{
-				autoRepairButtonLabel3.color = activeColor;
+				unlimitedAutoRepairButtonLabel.color = activeColor;
 			}
 		}
 
