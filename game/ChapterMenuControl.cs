@@ -132,7 +132,7 @@ public class ChapterMenuControl : MonoBehaviour {
 	/// </summary>
 	int i, j, chapterNos, startingHeight, startingWidth;
 	float distanceBetweenAdjucantChapters, distanceBetweenChapterSlides, targetX, levelPlaneTargetX, lastTargetX, velocity;
-	Vector3 lastTouchPosition, touchStartPosition, touchEndPosition1, touchStartPosition1, touchEndPosition;
+	Vector3 lastTouchPosition, touchStartPosition, tapEndPosition, tapStartPosition, touchEndPosition;
 	Vector3[] chapterScales;
 	Vector3 sBSize;
 	float closestDistance;
@@ -333,7 +333,7 @@ public class ChapterMenuControl : MonoBehaviour {
 		// Instantiates the shared store prefab and pulls its store group into this scene's
 		// storeGroupPanel. The prefab's camera is destroyed and its camera movement disabled, so
 		// only the menu camera renders.
-		loadedCamera = (GameObject)Resources.Load("UI Root (2D)StoreNew") as GameObject;
+		loadedCamera = (GameObject)Resources.Load("UI Root (2D)StoreNew");
 		loadedCamera = Instantiate(loadedCamera, transform.position, transform.rotation) as GameObject;
 		loadedCameraGMReference = loadedCamera.GetComponent<GameManager>();
 		
@@ -396,19 +396,19 @@ public class ChapterMenuControl : MonoBehaviour {
 		}
 		}
 		
-		int radarDanger = PlayerPrefs.GetInt("TotalStarCount");
+		int totalStarCount = PlayerPrefs.GetInt("TotalStarCount");
 		for(int i = 1; i < chapterNos; ++i)
 		{
 			// The bound keeps a longer chapterButtons array from reading past the unlock table.
 			if(i < kStartsRequiredToUnlockChapters.Length)
 			{
-				tk2dSprite radarSprite = chapterObjects[i].GetComponentInChildren<tk2dSprite>();
-				if(radarSprite)
+				tk2dSprite lockOverlaySprite = chapterObjects[i].GetComponentInChildren<tk2dSprite>();
+				if(lockOverlaySprite)
 				{
 					// The sprite shows while the stars are short of the threshold. Actual loading
 					// is gated separately, by ChNUnlocked in ChapterButtonReleased.
-					radarSprite.renderer.enabled =
-						(radarDanger < kStartsRequiredToUnlockChapters[i]);
+					lockOverlaySprite.renderer.enabled =
+						(totalStarCount < kStartsRequiredToUnlockChapters[i]);
 				}
 			}
 		}
@@ -1022,16 +1022,16 @@ public class ChapterMenuControl : MonoBehaviour {
 	void ChapterButtonPressed(GameObject chapter)
 	{
 		lastPressedChapterButton = chapter;
-		touchStartPosition1 = Input.mousePosition;
+		tapStartPosition = Input.mousePosition;
 	}
 	
 	void ChapterButtonReleased(GameObject chapter)
 	{
 		Debug.Log ("Chapter name = " + chapter.name);
-		touchEndPosition1 = Input.mousePosition;
+		tapEndPosition = Input.mousePosition;
 		// Counts as a tap only when press and release hit the same button and moved under 10
 		// pixels. Anything longer is treated as a swipe.
-		if(chapter == lastPressedChapterButton && Mathf.Abs(touchStartPosition1.x - touchEndPosition1.x) < 10)
+		if(chapter == lastPressedChapterButton && Mathf.Abs(tapStartPosition.x - tapEndPosition.x) < 10)
 		{
 			// Only the centred (enlarged) case opens. Tapping a side button does nothing here; the
 			// swipe logic recentres it.
@@ -1312,30 +1312,30 @@ public class ChapterMenuControl : MonoBehaviour {
 	void LevelButtonPressed(GameObject level)
 	{
 		lastPressedLevelButton = level;
-		touchStartPosition1 = Input.mousePosition;
+		tapStartPosition = Input.mousePosition;
 	}
 	
 	void LevelButtonReleased(GameObject level)
 	{
-		touchEndPosition1 = Input.mousePosition;
+		tapEndPosition = Input.mousePosition;
 		levelButtonSetup button = level.GetComponent<levelButtonSetup>();
 		print ("Level name from LevelButtonReleased = " + level.name);
 		print ("button.lockSprite = " + button.lockSprite);
 		// Tap test as for cases, with a 20-pixel tolerance. It also requires a lockSprite
 		// reference on the button.
-		if(button.lockSprite && level == lastPressedLevelButton && Mathf.Abs(touchStartPosition1.x - touchEndPosition1.x) < 20)
+		if(button.lockSprite && level == lastPressedLevelButton && Mathf.Abs(tapStartPosition.x - tapEndPosition.x) < 20)
 		{
-			int temp = 1;
+			int levelNumber = 1;
 			if(chapterNo > 0)
 			{
 				if(level.name.Length >= 6)
 				{
-					string[] levelNo = level.name.Split(new char[]{':'});
+					string[] nameParts = level.name.Split(new char[]{':'});
 					// Drops the "Ch" and "Lv" prefixes. "Ch3:Lv6" gives chapterNo 3 and level 6.
-					chapterNo = int.Parse(levelNo[0].Substring(2));
-					temp = int.Parse(levelNo[1].Substring(2));
+					chapterNo = int.Parse(nameParts[0].Substring(2));
+					levelNumber = int.Parse(nameParts[1].Substring(2));
 				}
-				PlayerPrefs.SetInt("LoadingLevel", temp);
+				PlayerPrefs.SetInt("LoadingLevel", levelNumber);
 				PlayerPrefs.Save();
 				print ("Screwing up here as well(up) = " + PlayerPrefs.GetInt("LoadingLevel"));
 				LoadChapter(chapterNo);
@@ -1344,12 +1344,12 @@ public class ChapterMenuControl : MonoBehaviour {
 			{
 				if(level.name.Length >= 6)
 				{
-					string[] levelNo = level.name.Split(new char[]{':'});
-					chapterNo = int.Parse(levelNo[0].Substring(2));
-					temp = int.Parse(levelNo[1].Substring(2));
+					string[] nameParts = level.name.Split(new char[]{':'});
+					chapterNo = int.Parse(nameParts[0].Substring(2));
+					levelNumber = int.Parse(nameParts[1].Substring(2));
 				}
 				PlayerPrefs.SetInt("LoadingChapter", chapterNo);
-				PlayerPrefs.SetInt("LoadingLevel", temp);
+				PlayerPrefs.SetInt("LoadingLevel", levelNumber);
 				print ("Screwing up here as well(down) =  " + PlayerPrefs.GetInt("LoadingLevel"));
 				PlayerPrefs.Save();
 				LoadChapter(chapterNo);
@@ -1553,8 +1553,8 @@ public class ChapterMenuControl : MonoBehaviour {
 				button.GetComponent<UIButtonMessage>().functionName = "BuyAutoRepairButtonClicked";
 				button.GetComponent<BoxCollider>().center = new Vector3(9.5f, 4f, 0f);
 				button.GetComponent<BoxCollider>().size = new Vector3(561f, 110f, 0f);
-				UISlicedSprite texture = button.GetComponentInChildren<UISlicedSprite>();
-				texture.spriteName = "BUY-AUTO-REPAIR";
+				UISlicedSprite buyBannerSprite = button.GetComponentInChildren<UISlicedSprite>();
+				buyBannerSprite.spriteName = "BUY-AUTO-REPAIR";
 				button = GameObject.Find("GreenOnOff");
 				sprite = button.GetComponent<UISprite>();
 				sprite.enabled = false;
@@ -1626,13 +1626,13 @@ public class ChapterMenuControl : MonoBehaviour {
 	int GetLevelNumberWithinCurrentPack()
 	{
 		int toRet = 0;
-		int[] packIterator = new int[] {1, 6, 11, 16, 21};
+		int[] packStartLevels = new int[] {1, 6, 11, 16, 21};
 		int loadedPack = PlayerPrefs.GetInt("LoadedPack");
 		if(loadedPack >= 0 && loadedPack < 5)
 		{
 			// Assumes each pack starts at levels 1, 6, 11, 16 and 21. Results above 20 wrap back
 			// into 1 to 20.
-			toRet = chapterNo + (PlayerPrefs.GetInt("LoadingLevel") - packIterator[loadedPack]) * 4; 
+			toRet = chapterNo + (PlayerPrefs.GetInt("LoadingLevel") - packStartLevels[loadedPack]) * 4; 
 			if(toRet > 20)
 			{
 				toRet %= 20;
