@@ -86,11 +86,11 @@ public class AICarManager : MonoBehaviour
 				if(distance > 56.25f)
 				{
 					//we need to remove it and then deactivate the objects from the sceen.
-					PathFollow script = aiCarPathFollows[i];
-					script.path = null;
-					script.pathRef = null;
-					script.startPathNode = null;
-					script.nextNodeMarker = null;
+					PathFollow pathFollow = aiCarPathFollows[i];
+					pathFollow.path = null;
+					pathFollow.pathRef = null;
+					pathFollow.startPathNode = null;
+					pathFollow.nextNodeMarker = null;
 					aiCarMoveToObjects[i].objectToMoveTowards = null;
 					aiCar[i].collider.enabled = false;
 					ToggleCar(i, false);
@@ -171,7 +171,7 @@ public class AICarManager : MonoBehaviour
 
 		// The node's parent holds the PathGen, and cars are counted per path by comparing against
 		// it.
-		PathGen script = creationNode.transform.parent.gameObject.GetComponent<PathGen>();
+		PathGen pathGen = creationNode.transform.parent.gameObject.GetComponent<PathGen>();
 
 		//check all active cars
 		for (carIndex = 0; carIndex < aiCar.Length; carIndex++)
@@ -184,7 +184,7 @@ public class AICarManager : MonoBehaviour
 				{
 					tooClose = true;
 				}
-				if (aiCarPathFollows[carIndex].path == script)
+				if (aiCarPathFollows[carIndex].path == pathGen)
 				{
 					numberOnPath++;
 				}
@@ -201,7 +201,7 @@ public class AICarManager : MonoBehaviour
 		{
 			//spawn a new car at this node.
 			//new AI can then move to the next node.
-			int numPaths = script.nodes.Length;
+			int nodeCount = pathGen.nodes.Length;
 			// Node names must be one-based integers, or int.Parse throws.
 			int thisNode = int.Parse(creationNode.name) - 1;
 			int nextNode = thisNode;
@@ -210,7 +210,7 @@ public class AICarManager : MonoBehaviour
 			if (thisNode == 0)
 			{
 				// Cars head down the node order, so node 0 wraps to the last node.
-				nextNode = numPaths - 1;
+				nextNode = nodeCount - 1;
 			}
 			else
 			{
@@ -238,16 +238,16 @@ public class AICarManager : MonoBehaviour
 				//set the aicar to the inactive car transform.
 				tempAICar = aiCar[inactiveCar];
 				ToggleCar(inactiveCar, true);
-				tempAICar.transform.position = script.nodes[thisNode].transform.position;
+				tempAICar.transform.position = pathGen.nodes[thisNode].transform.position;
 				tempAICar.transform.rotation = Quaternion.identity;
-				tempAICar.transform.LookAt(script.nodes[nextNode].transform.position);
+				tempAICar.transform.LookAt(pathGen.nodes[nextNode].transform.position);
 
 				// Both PathFollow and MoveToObject steer toward this marker.
-				nextPaths[inactiveCar].transform.position = script.nodes[nextNode].transform.position;
+				nextPaths[inactiveCar].transform.position = pathGen.nodes[nextNode].transform.position;
 				
-				aiCarPathFollows[inactiveCar].path = script;
-				aiCarPathFollows[inactiveCar].pathRef = script.gameObject;
-				aiCarPathFollows[inactiveCar].startPathNode = script.nodes[thisNode];
+				aiCarPathFollows[inactiveCar].path = pathGen;
+				aiCarPathFollows[inactiveCar].pathRef = pathGen.gameObject;
+				aiCarPathFollows[inactiveCar].startPathNode = pathGen.nodes[thisNode];
 				aiCarPathFollows[inactiveCar].currentNode = 0;
 				aiCarPathFollows[inactiveCar].nextNodeMarker = nextPaths[inactiveCar].gameObject.transform;
 				aiCarPathFollows[inactiveCar].Instantiate();

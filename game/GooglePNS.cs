@@ -58,13 +58,13 @@ public class GooglePNS : MonoBehaviour {
 	
 	private void onRegistrationReceived( string regID ) {
 
-		StringBuilder val = new StringBuilder();
-		val.AppendFormat("?registration_id={0}", WWW.EscapeURL(regID));
-		val.AppendFormat("&app_id={0}", WWW.EscapeURL(pnsID));
-		val.AppendFormat("&app_version={0}", WWW.EscapeURL(pnsAppVersion));
-		val.AppendFormat("&apns_env={0}", WWW.EscapeURL(pnsEnvironment));
+		StringBuilder query = new StringBuilder();
+		query.AppendFormat("?registration_id={0}", WWW.EscapeURL(regID));
+		query.AppendFormat("&app_id={0}", WWW.EscapeURL(pnsID));
+		query.AppendFormat("&app_version={0}", WWW.EscapeURL(pnsAppVersion));
+		query.AppendFormat("&apns_env={0}", WWW.EscapeURL(pnsEnvironment));
 
-		regURL = val.ToString();
+		regURL = query.ToString();
 
 		StartCoroutine("RegDeviceForPush");
 	}

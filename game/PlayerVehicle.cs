@@ -306,11 +306,11 @@ public class PlayerVehicle : MonoBehaviour
 		{
 			if(spriteName == "none")
 			{
-			   ((tk2dSprite)cargoSprite).gameObject.renderer.enabled = false;
+			   cargoSprite.gameObject.renderer.enabled = false;
 			}
 			else
 			{
-			   ((tk2dSprite)cargoSprite).gameObject.renderer.enabled = true;
+			   cargoSprite.gameObject.renderer.enabled = true;
 			   cargoSprite.SetSprite(spriteName);
 			}
 		}
