@@ -21,9 +21,9 @@ public class BirdFlyScript : MonoBehaviour {
 	
 	private UnityEngine.Vector3 waitPosition;		
 	
-	//screen width and length
+	//screen width and height
 	private int width;
-	private int length;	
+	private int height;	
 	private UnityEngine.Vector3 positionOnScreen;
 	private UnityEngine.Vector3 displacement;
 	private UnityEngine.Vector3 startPosition;
@@ -40,7 +40,7 @@ public class BirdFlyScript : MonoBehaviour {
 		flying = false;
 		
 		width = Screen.width;
-		length = Screen.height;		
+		height = Screen.height;		
 	}	
 	
 	void Update () 
@@ -50,7 +50,7 @@ public class BirdFlyScript : MonoBehaviour {
 			positionOnScreen = Camera.mainCamera.WorldToScreenPoint(thisTransform.position);										
 			// Random steering applies only while the bird is inside the middle 60% of the screen
 			// on both axes. Outside that area it keeps its heading.
-			if( positionOnScreen.x>width*0.2f &&  positionOnScreen.x<width*0.8f && positionOnScreen.y>length*0.2f &&  positionOnScreen.y<length*0.8f)
+			if( positionOnScreen.x>width*0.2f &&  positionOnScreen.x<width*0.8f && positionOnScreen.y>height*0.2f &&  positionOnScreen.y<height*0.8f)
 			{
 				//add some random rotation to the bird movement	
 				targetDirection = targetDirection + new UnityEngine.Vector3(UnityEngine.Random.Range(-1.0f,5.0f),0, UnityEngine.Random.Range(-1.0f,1.0f))*Time.deltaTime;	

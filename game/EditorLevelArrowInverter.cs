@@ -34,35 +34,35 @@ public class EditorLevelArrowInverter : MonoBehaviour {
 
 								// Only children of invertin that have a Renderer and whose names
 								// start with these three prefixes are collected.
-								Renderer [] needScripts = invertin.GetComponentsInChildren<Renderer> ();
-								foreach (Renderer r in needScripts) {
+								Renderer [] renderers = invertin.GetComponentsInChildren<Renderer> ();
+								foreach (Renderer r in renderers) {
 										if (r.gameObject.name.StartsWith ("LeftSprite") || r.gameObject.name.StartsWith ("ForwardSprite") || r.gameObject.name.StartsWith ("RightSprite")) {
 												fromArrows.Add (r.gameObject);
 										}
 								}
 
-								GameObject gameObject;
-								foreach (GameObject transform in fromArrows) {
-                                    gameObject = null;
+								GameObject newArrow;
+								foreach (GameObject oldArrow in fromArrows) {
+                                    newArrow = null;
 										// A forward arrow becomes a straight arrow turned 180
 										// degrees about Y. Left and right swap prefabs at the same
 										// pose, reversing the course direction.
-										if (transform.name.StartsWith ("ForwardSprite")) {
-												gameObject = Instantiate (straightArrow, transform.transform.position, transform.transform.rotation) as GameObject;
-												gameObject.transform.eulerAngles = new Vector3 (gameObject.transform.eulerAngles.x, gameObject.transform.eulerAngles.y + 180, gameObject.transform.eulerAngles.z);
+										if (oldArrow.name.StartsWith ("ForwardSprite")) {
+												newArrow = Instantiate (straightArrow, oldArrow.transform.position, oldArrow.transform.rotation) as GameObject;
+												newArrow.transform.eulerAngles = new Vector3 (newArrow.transform.eulerAngles.x, newArrow.transform.eulerAngles.y + 180, newArrow.transform.eulerAngles.z);
 												
-										} else if (transform.name.StartsWith ("LeftSprite")) {
-												gameObject = Instantiate (rightTurnArrow, transform.transform.position, transform.transform.rotation) as GameObject;
+										} else if (oldArrow.name.StartsWith ("LeftSprite")) {
+												newArrow = Instantiate (rightTurnArrow, oldArrow.transform.position, oldArrow.transform.rotation) as GameObject;
 												
-										} else if (transform.name.StartsWith ("RightSprite")) {
-												gameObject = Instantiate (leftTurnArrow, transform.transform.position, transform.transform.rotation) as GameObject;												
+										} else if (oldArrow.name.StartsWith ("RightSprite")) {
+												newArrow = Instantiate (leftTurnArrow, oldArrow.transform.position, oldArrow.transform.rotation) as GameObject;												
 										}
-										if (gameObject == null) {
+										if (newArrow == null) {
 												print ("something wrong");
 												continue;
 										}
-										toArrows.Add (gameObject);
-										gameObject.transform.parent = invertin.transform;
+										toArrows.Add (newArrow);
+										newArrow.transform.parent = invertin.transform;
 
 								}
 					
@@ -76,13 +76,13 @@ public class EditorLevelArrowInverter : MonoBehaviour {
 		/// <summary>
 		/// Destroys every object in the list and empties it; a null list is ignored.
 		/// </summary>
-		private void DeleteArrows (List <GameObject> toArrows)
+		private void DeleteArrows (List <GameObject> arrows)
 		{
-				if (toArrows != null) {
-						foreach (GameObject arrow in toArrows) {
+				if (arrows != null) {
+						foreach (GameObject arrow in arrows) {
 								DestroyImmediate (arrow);
 						}
-						toArrows.Clear ();
+						arrows.Clear ();
 				}
 		}
 }

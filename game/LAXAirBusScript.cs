@@ -89,16 +89,16 @@ public class LAXAirBusScript : MonoBehaviour
 			runWayLights = runWayLightsParent.GetComponentsInChildren<tk2dAnimatedSprite>();
 		}
 		
-		foreach (tk2dAnimatedSprite entity in runWayLights)
+		foreach (tk2dAnimatedSprite runWayLight in runWayLights)
 		{
 			if (state)
 			{
-				entity.Play();
+				runWayLight.Play();
 			}
-			else if (entity.Playing)
+			else if (runWayLight.Playing)
 			{
-				entity.Stop();
-				entity.SetSprite("Police Side Light Off");
+				runWayLight.Stop();
+				runWayLight.SetSprite("Police Side Light Off");
 			}
 		}
 	}

@@ -13,7 +13,7 @@ public class SchoolKidAnimation : MonoBehaviour {
 	private Vector3 endPosition;
 	
 	private float lastSpawnTime;
-	private GameObject tempObject;
+	private GameObject spawnedKid;
 	
 	private AnimationManager animationManager;
 	#endregion
@@ -43,10 +43,10 @@ public class SchoolKidAnimation : MonoBehaviour {
 				// With lastSpawnTime at 0, the first kid spawns once Time.time passes
 				// kidSpawnInterval.
 				if(Time.time > lastSpawnTime + kidSpawnInterval) {
-					tempObject = Instantiate(schoolKidPrefab, 
+					spawnedKid = Instantiate(schoolKidPrefab, 
 						new Vector3(startPosition.x, startPosition.y, startPosition.z),
 						Quaternion.identity) as GameObject;
-					tempObject.GetComponentInChildren<TweenObject>().SetStartAndEndPositionsAndStartOff(startPosition, endPosition);
+					spawnedKid.GetComponentInChildren<TweenObject>().SetStartAndEndPositionsAndStartOff(startPosition, endPosition);
 					lastSpawnTime = Time.time;
 					kidsCount++;
 				}

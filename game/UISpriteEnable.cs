@@ -14,11 +14,11 @@ public class UISpriteEnable : MonoBehaviour
 	public UISprite target;
 	public string enabledSprite;
     public string disabledSprite;
-    private bool enabled;
+    private bool isEnabled;
 
     public bool IsEnabled {
         get {
-            return enabled;
+            return isEnabled;
         }
     }
 
@@ -42,7 +42,7 @@ public class UISpriteEnable : MonoBehaviour
     void Enable() {
         print("------------From UISpriteEnable.cs-------------");
         
-        enabled = true;
+        isEnabled = true;
         if (target != null) {
             target.spriteName = enabledSprite;
             // Resizes the widget to the new sprite's native size, so the on and off sprites may
@@ -52,7 +52,7 @@ public class UISpriteEnable : MonoBehaviour
     }
 
     void Disable() {
-        enabled = false;
+        isEnabled = false;
         if (target != null) {
             target.spriteName = disabledSprite;
             target.MakePixelPerfect();

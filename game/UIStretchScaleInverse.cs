@@ -48,10 +48,10 @@ void Start () {
 	void FixScale()
 	{
 		// Get the change in scale caused by the stretch component of the parent panel
-		Vector3 v = parentStretch.gameObject.transform.localScale;
+		Vector3 parentScale = parentStretch.gameObject.transform.localScale;
 		// Only the x axis is divided, so a parent scaled to (2,1,1) gives the widget x scale
 		// startingScale.x/2.
-		float ar = v.x/v.y;
+		float ar = parentScale.x/parentScale.y;
 		
 		// Invert those scale changes to give the widget a scale of (1,1,1);
 		transform.localScale = new Vector3(startingScale.x/ar, startingScale.y, startingScale.z);
