@@ -1756,7 +1756,7 @@ ToggleGameHUD(true);
 		NGUITools.SetActive(quitConfirmationScreen, false);
 		gameObject.transform.root.GetComponent<UIPanel>().Refresh();
 		// Time resumes only if this confirmation paused it through smartPause. Start clears
-		// smartPause, and nothing shown here sets it.
+		// smartPause, and nothing sets it.
 		if (smartPause==true)
 		{
 			smartPause = false;
