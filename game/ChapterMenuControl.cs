@@ -538,10 +538,10 @@ public class ChapterMenuControl : MonoBehaviour {
 			
 			// Wraps at both ends: the last button's next is 0, and button 0's previous is the
 			// last.
-			int nextObj = (targetj < chapterNos - 1) ? targetj + 1 : 0;
-			int prevObj = (targetj > 0) ? targetj - 1 : chapterNos - 1;
-			chapterObjects[nextObj].transform.localPosition = chapterObjects[targetj].transform.localPosition + new Vector3(distanceBetweenChapterSlides, 0, 0);
-			chapterObjects[prevObj].transform.localPosition = chapterObjects[targetj].transform.localPosition - new Vector3(distanceBetweenChapterSlides, 0, 0);
+			int nextIndex = (targetj < chapterNos - 1) ? targetj + 1 : 0;
+			int prevIndex = (targetj > 0) ? targetj - 1 : chapterNos - 1;
+			chapterObjects[nextIndex].transform.localPosition = chapterObjects[targetj].transform.localPosition + new Vector3(distanceBetweenChapterSlides, 0, 0);
+			chapterObjects[prevIndex].transform.localPosition = chapterObjects[targetj].transform.localPosition - new Vector3(distanceBetweenChapterSlides, 0, 0);
 		}//enabletouch checker over
 
 		if(swiping)
